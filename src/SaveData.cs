@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using Photon.Pun;
 using Inventory;
-using InventoryUI;
 
 /// <summary>
 /// Writes and reads each saved singleton to its own JSON file in persistentDataPath.

@@ -1,0 +1,76 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a reset world; the engine's world is shared, so tests run one at a time.</summary>
+public abstract class GameTest
+{
+    protected GameTest() { Host.Reset(); Host.Echo = false; }
+}
+
+/// <summary>Builds the common objects the scripts look up by tag.</summary>
+public static class Make
+{
+    public static GameObject Obj(string tag = "Untagged", float x = 0, float y = 0, string name = null)
+    {
+        var g = new GameObject(name ?? tag) { tag = tag };
+        g.transform.position = new Vector3(x, y);
+        return g;
+    }
+
+    public static T Add<T>(this GameObject g, Action<T> set = null) where T : Component
+    {
+        var c = g.AddComponent<T>();
+        set?.Invoke(c);
+        return c;
+    }
+
+    public static GameObject Child(this GameObject parent, GameObject child)
+    {
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    public static Text Text(string tag) => Obj(tag).Add<Text>();
+
+    /// <summary>A trigger or solid box on its own object.</summary>
+    public static GameObject Box(string tag, float x, float y, bool trigger = false, float w = 1, float h = 1)
+    {
+        var g = Obj(tag, x, y);
+        g.Add<BoxCollider2D>(b => { b.isTrigger = trigger; b.size = new Vector2(w, h); });
+        return g;
+    }
+
+    /// <summary>The solo player with its HUD: movement keys d, q, z, s; health 6; mana 10.</summary>
+    public static GameObject Player(float x = 0, float y = 0)
+    {
+        Obj("PlayerSpawn", x, y);
+        Text("ArmorText");
+        Obj("Health").Add<Health>();
+        for (int i = 1; i <= 6; i++) Obj("H" + i).Add<Image>();
+        Text("NBMana");
+        var fire = Obj("FireBall");
+        fire.Add<SpriteRenderer>();
+        fire.Add<BoxCollider2D>(b => b.size = new Vector2(0.5f, 0.5f));
+        fire.Add<fireball>(f => f.enabled = false);
+        var p = Obj("Player", x, y);
+        var check = p.Child(Obj("GroundCheck", x, y - 0.6f));
+        p.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
+        p.Add<BoxCollider2D>();
+        p.Add<SpriteRenderer>();
+        p.Add<Animator>();
+        p.Add<PlayerMovement>(m =>
+        {
+            m.moveSpeed = 300; m.jumpForce = 300; m.bigJumpForce = 500; m.doubleJumpForce = 250;
+            m.dashForce = 1000; m.dashTime = 0.2f; m.radius = 0.2f;
+            m.rightKey = "d"; m.leftKey = "q"; m.upKey = "z"; m.downKey = "s";
+            m.groundCheck = check.transform;
+        });
+        p.Add<PlayerHealth>(h => h.invincibleTime = 1f);
+        p.Add<PlayerDamage>(d => { d.mana = 10; d.manaCost = 4; d.fireRate = 0.5f; d.manaRegen = 1f; d.nbManaRegen = 1; d.fires = new System.Collections.Generic.List<GameObject>(); });
+        return p;
+    }
+}
