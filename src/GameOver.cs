@@ -32,6 +32,7 @@ public class GameOver : MonoBehaviour
             {
                 PlayerHealth.instance.currentHealth = 2;
                 PlayerHealth.instance.reborn = false;
+                PlayerHealth.instance.isDead = false;
                 PlayerHealth.instance.isInvincible = true;
 
                 StartCoroutine(PlayerHealth.instance.InvincibilityFlash());

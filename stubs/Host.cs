@@ -57,9 +57,12 @@ namespace UnityEngine
             {
                 var mine = typeof(Host).Assembly;
                 statics = new List<(FieldInfo, object)>();
-                foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+                var loaded = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).ToList();
+                foreach (var name in loaded.SelectMany(a => a.GetReferencedAssemblies()).ToList())
+                    if (!loaded.Any(a => a.GetName().Name == name.Name)) try { loaded.Add(Assembly.Load(name)); } catch (Exception) { }
+                foreach (var asm in loaded)
                 {
-                    if (asm == mine || asm.IsDynamic || !asm.GetReferencedAssemblies().Any(a => a.Name == mine.GetName().Name)) continue;
+                    if (asm == mine || !asm.GetReferencedAssemblies().Any(a => a.Name == mine.GetName().Name)) continue;
                     if (asm.GetReferencedAssemblies().Any(a => a.Name.StartsWith("xunit"))) continue;
                     foreach (var t in asm.GetTypes().Where(t => !t.IsGenericTypeDefinition))
                     {

@@ -54,9 +54,11 @@ public static class Make
         Text("NBMana");
         var fire = Obj("FireBall");
         fire.Add<SpriteRenderer>();
+        fire.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
         fire.Add<BoxCollider2D>(b => b.size = new Vector2(0.5f, 0.5f));
         fire.Add<fireball>(f => f.enabled = false);
         var p = Obj("Player", x, y);
+        p.layer = LayerMask.NameToLayer("Player");
         var check = p.Child(Obj("GroundCheck", x, y - 0.6f));
         p.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
         p.Add<BoxCollider2D>();
