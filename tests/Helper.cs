@@ -75,4 +75,27 @@ public static class Make
         p.Add<PlayerDamage>(d => { d.mana = 10; d.manaCost = 4; d.fireRate = 0.5f; d.manaRegen = 1f; d.nbManaRegen = 1; d.fires = new System.Collections.Generic.List<GameObject>(); });
         return p;
     }
+
+    /// <summary>The solo inventory and its HUD; next and previous items on "p" and "o".</summary>
+    public static Inventory.Inventory Inventory(int coins = 0)
+    {
+        foreach (var t in new[] { "CoinsText", "Guide", "Namae", "ObjCount" }) Text(t);
+        foreach (var t in new[] { "PotionH", "PotionI", "PotionArmor", "LifeGem", "ManaPotion" })
+            Obj(t).Add<SpriteRenderer>(r => r.sprite = Host.Sprite(t));
+        Obj("Obj").Add<Image>();
+        return Obj("Inventory").Add<Inventory.Inventory>(i => { i.next = "p"; i.previous = "o"; i.coinsCount = coins; });
+    }
+
+    public static GameObject Enemy(float x, float y = 0, int health = 10)
+    {
+        var e = Obj("Enemy", x, y);
+        e.layer = LayerMask.NameToLayer("Enemy");
+        e.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
+        e.Add<BoxCollider2D>();
+        e.Add<EnemyHealth>(h => { h.graphics = e.Add<SpriteRenderer>(); h.maxHealth = health; });
+        return e;
+    }
+
+    public static int Hp(this GameObject enemy) => enemy.GetComponent<EnemyHealth>().currentHealth;
+    public static string Shown(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<Text>().text;
 }

@@ -22,16 +22,6 @@ public class PlayerTests : GameTest
         Host.Run(warmUp);
     }
 
-    static GameObject Enemy(float x, float y = 0)
-    {
-        var e = Make.Obj("Enemy", x, y);
-        e.layer = LayerMask.NameToLayer("Enemy");
-        e.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
-        e.Add<BoxCollider2D>();
-        e.Add<EnemyHealth>(h => { h.graphics = e.Add<SpriteRenderer>(); h.maxHealth = 10; });
-        return e;
-    }
-
     [Fact]
     public void WalkingSetsSpeedFacingAndTheAnimator()
     {
@@ -219,7 +209,7 @@ public class PlayerTests : GameTest
     public void MagicCyclesSlotsRegensManaAndFiresAtEnemies()
     {
         GameObject enemy = null;
-        Level(() => { enemy = Enemy(6); Make.Obj("Save").Add<SaveData>(); });
+        Level(() => { enemy = Make.Enemy(6); Make.Obj("Save").Add<SaveData>(); });
         for (int i = 0; i < 5; i++) { Host.Press("tab"); Host.Step(); }
         Assert.Equal(0, PlayerDamage.actualWeapon);
         Host.Press("2");
@@ -311,10 +301,10 @@ public class PlayerTests : GameTest
         Level(() =>
         {
             player.Add<DealingDamage>(d => { d.damageKey = "k"; d.damage = 2; d.damageBuff = 2; d.damageDebuf = 1; d.rangeModifier = 4; d.heightRangeMofifier = 0; });
-            enemies = new[] { Enemy(1.5f), Enemy(2.5f), Enemy(3.5f), Enemy(-5) };
+            enemies = new[] { Make.Enemy(1.5f), Make.Enemy(2.5f), Make.Enemy(3.5f), Make.Enemy(-5) };
         });
         Host.Press("k");
         Host.Step();
-        Assert.Equal(new[] { 7, 8, 9, 10 }, System.Array.ConvertAll(enemies, e => e.GetComponent<EnemyHealth>().currentHealth));
+        Assert.Equal(new[] { 7, 8, 9, 10 }, System.Array.ConvertAll(enemies, e => e.Hp()));
     }
 }
