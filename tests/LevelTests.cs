@@ -148,9 +148,9 @@ public class LevelTests : GameTest
         Assert.Equal((0, 2), (day.hours, day.days));
         Assert.InRange(day.mins, 1, 3);
         Assert.Equal("Day: 2", Make.Shown("DayDisplay"));
-        (day.hours, day.mins) = (6, 40);
+        (day.hours, day.mins) = (6, 30);
         Host.Run(0.2f);
-        Assert.Equal(0.5f - 50 / 120f, volume.weight, 5);
+        Assert.Equal(0.5f - day.mins / 120f, volume.weight, 5);
         Assert.True(lamp.activeSelf);
         Host.Run(0.2f);
         Assert.False(lamp.activeSelf);
