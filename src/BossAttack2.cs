@@ -69,9 +69,8 @@ public class BossAttack2 : MonoBehaviour
                 launched = true;
             }
 
-            // Translate works in local space, so the world-space direction is turned by the
-            // rotation set above.
-            laser.Translate(posMove.normalized * bulletSpeed * Time.deltaTime);
+            // The direction is a world-space one, so it is applied in world space.
+            laser.Translate(posMove.normalized * bulletSpeed * Time.deltaTime, Space.World);
         } 
         else 
         {

@@ -87,7 +87,7 @@ public class MobLaser : MonoBehaviour
                 }
 
                 //Calcul from the stock position of the player
-                laser.Translate(direction.normalized * bulletSpeed * Time.deltaTime);
+                laser.Translate(direction.normalized * bulletSpeed * Time.deltaTime, Space.World);
             }
         }else {
             //To Refresh the target position when the laser is not launched
