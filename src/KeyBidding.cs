@@ -55,12 +55,12 @@ public class KeyBidding : MonoBehaviour, IPointerClickHandler
         {
             // i was incremented before the match, so i - 1 is the index of the clicked button
             // name.
-            ChangeTouch(Buttons[i - 1]);
+            StartCoroutine(ChangeTouch(Buttons[i - 1]));
         }
     }
 
     /// <summary>
-    /// Only waits for a key press; the caller does not wait for it to finish.
+    /// Only waits for a key press.
     /// </summary>
     static IEnumerator ChangeTouch()
     {      
@@ -68,11 +68,9 @@ public class KeyBidding : MonoBehaviour, IPointerClickHandler
         yield return new WaitUntil(() => (Input.anyKeyDown == true));      
     }
 
-    private void ChangeTouch(string sName)
+    private IEnumerator ChangeTouch(string sName)
     {
-        // StartCoroutine returns at the first yield, so the lines below run in this same frame,
-        // not after the next key press.
-        StartCoroutine(ChangeTouch());
+        yield return StartCoroutine(ChangeTouch());
 
         // Takes the part before the first underscore, e.g. "Jump_Button" gives "Jump"; a name with
         // no underscore makes IndexOf return -1 and Substring throws.
