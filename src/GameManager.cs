@@ -59,6 +59,7 @@ public class GameManager : MonoBehaviourPunCallbacks
     {
         Instance = this;
         InstantiatePlayer();
+        InstantiateEnemies();
     }
     public override void OnLeftRoom()
     {

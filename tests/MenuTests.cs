@@ -47,7 +47,7 @@ public class MenuTests : GameTest
     public void QuitSendsOnApplicationQuitToEveryScript()
     {
         GameObject quit = null;
-        Host.Build(() => { Make.Obj("GM").Add<GameManager>(); quit = Make.Obj("Quit"); quit.Add<QuitGame>(); });
+        Host.Build(() => { Make.Obj("GM").Add<GameManager>(g => { g.enemyType = new(); g.enemyTypeIndex = new(); }); quit = Make.Obj("Quit"); quit.Add<QuitGame>(); });
         PhotonNetwork.ConnectUsingSettings();
         Host.Step();
         PhotonNetwork.CreateRoom("room");
