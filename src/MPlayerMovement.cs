@@ -132,7 +132,7 @@ public class MPlayerMovement : MonoBehaviourPunCallbacks
             }
 
             // Facing is frozen while any weapon is flipping the sprite.
-            if(!Weapon1.isFlipping && !Weapon2.isFlipping && !Weapon3.isFlipping && !Weapon5.isFlipping)
+            if(!MWeapon1.isFlipping && !MWeapon2.isFlipping && !MWeapon3.isFlipping && !MWeapon5.isFlipping)
             {
                 Flip(rb.velocity.x);    //On appele un 'Flip' qui retourne le sprite en fonction de la vitesse du personnage sur l'axe X
             }

@@ -43,9 +43,6 @@ public class MPlayerMovementbis : MonoBehaviourPunCallbacks
     private static Rigidbody2D rb;
     private static Animator animator;
     private static SpriteRenderer spriteRenderer;
-    /// <summary>
-    /// Never assigned here, so the ground check uses the default empty mask unless set elsewhere.
-    /// </summary>
     private static LayerMask collisionLayer;         //Le layer ou il va vérifier la condition "IsGrounded"
     public static MPlayerMovementbis instance;
     private static Transform playerSpawn;
@@ -54,6 +51,9 @@ public class MPlayerMovementbis : MonoBehaviourPunCallbacks
 
     void Awake()
     {
+        rb = GetComponent<Rigidbody2D>();
+        animator = GetComponent<Animator>();
+        collisionLayer = LayerMask.GetMask("Default");
         if (instance != null)
         {
             Debug.LogWarning("Il y a plus d'une instance de playerMovement dans la scène");
@@ -83,7 +83,6 @@ public class MPlayerMovementbis : MonoBehaviourPunCallbacks
                 StartCoroutine(BigJump(bigJumpForce));  //On fait le saut dans la fonction "Jump"
             }
 
-            // rb is never assigned in this class, so these calls need it set elsewhere.
             Flip(rb.velocity.x);    //On appele un 'Flip' qui retourne le sprite en fonction de la vitesse du personnage sur l'axe X
             float characterVelocity = Mathf.Abs(rb.velocity.x);     //On prend la valeur absolue de la composante X de la vitesse
 

@@ -26,7 +26,7 @@ public class MWeapon4 : MonoBehaviour
         }
         arrow.GetComponent<SpriteRenderer>().enabled = false;
         arrow.GetComponent<BoxCollider2D>().enabled = false;
-        arrow.GetComponent<Arrow>().enabled = false;
+        arrow.GetComponent<MArrow>().enabled = false;
     }
 
     void Update() {
@@ -57,7 +57,7 @@ public class MWeapon4 : MonoBehaviour
             // bow's, with group 0. Arrow and collider are enabled on the new copy because the
             // template has them off.
             var test = Photon.Pun.PhotonNetwork.Instantiate("Arrow", transform.position, Quaternion.identity, 0);
-            test.GetComponent<Arrow>().enabled = true;
+            test.GetComponent<MArrow>().enabled = true;
             test.GetComponent<BoxCollider2D>().enabled = true;
         }
     }
