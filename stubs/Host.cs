@@ -37,6 +37,7 @@ namespace UnityEngine
             Log.Clear();
             Application.quit = false;
             Application.ResetEvents();
+            Random.rng = new System.Random(0);
             Screen.modes = new Resolution[0];
             Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
             Screen.currentResolution = default;

@@ -92,9 +92,10 @@ public class BossTests : GameTest
         Host.Run(0.5f);
         Assert.Equal(x, boss.transform.position.x, 3);
         Assert.False(BarShown);
-        GameObject.Find("WeakSpot").GetComponent<Boss1Weakspot>().bossHp = 0;
+        GameObject.Find("WeakSpot").GetComponent<Boss1Weakspot>().bossHp = -5;
         Host.Run(0.1f);
         Assert.True(LevelDone && Boss1Weakspot.isDead);
+        Assert.Equal(0f, BarValue);
         Assert.False(GameObject.FindGameObjectWithTag("HandSpinner") || GameObject.FindGameObjectWithTag("BossBall1"));
         Assert.False(GameObject.Find("Block").GetComponent<BoxCollider2D>().enabled);
     }
