@@ -44,10 +44,9 @@ public static class Make
         return g;
     }
 
-    /// <summary>The solo player with its HUD: movement keys d, q, z, s; health 6; mana 10.</summary>
-    public static GameObject Player(float x = 0, float y = 0)
+    /// <summary>Armor, the six hearts, mana and the hidden fireball template.</summary>
+    public static void Hud()
     {
-        Obj("PlayerSpawn", x, y);
         Text("ArmorText");
         Obj("Health").Add<Health>();
         for (int i = 1; i <= 6; i++) Obj("H" + i).Add<Image>();
@@ -57,6 +56,13 @@ public static class Make
         fire.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
         fire.Add<BoxCollider2D>(b => b.size = new Vector2(0.5f, 0.5f));
         fire.Add<fireball>(f => f.enabled = false);
+    }
+
+    /// <summary>The solo player with its HUD: movement keys d, q, z, s; health 6; mana 10.</summary>
+    public static GameObject Player(float x = 0, float y = 0)
+    {
+        Obj("PlayerSpawn", x, y);
+        Hud();
         var p = Obj("Player", x, y);
         p.layer = LayerMask.NameToLayer("Player");
         var check = p.Child(Obj("GroundCheck", x, y - 0.6f));
@@ -79,10 +85,8 @@ public static class Make
     /// <summary>The solo inventory and its HUD; next and previous items on "p" and "o".</summary>
     public static Inventory.Inventory Inventory(int coins = 0)
     {
-        foreach (var t in new[] { "CoinsText", "Guide", "Namae", "ObjCount" }) Text(t);
-        foreach (var t in new[] { "PotionH", "PotionI", "PotionArmor", "LifeGem", "ManaPotion" })
-            Obj(t).Add<SpriteRenderer>(r => r.sprite = Host.Sprite(t));
-        Obj("Obj").Add<Image>();
+        Text("CoinsText");
+        InventoryHud();
         return Obj("Inventory").Add<Inventory.Inventory>(i => { i.next = "p"; i.previous = "o"; i.coinsCount = coins; });
     }
 
@@ -98,4 +102,23 @@ public static class Make
 
     public static int Hp(this GameObject enemy) => enemy.GetComponent<EnemyHealth>().currentHealth;
     public static string Shown(string tag) => GameObject.FindGameObjectWithTag(tag).GetComponent<Text>().text;
+
+    /// <summary>A weapon object with its sprite, hitbox and script, swinging a step every 0.02 s.</summary>
+    public static GameObject Weapon<T>(string tag, bool circle = false) where T : MonoBehaviour
+    {
+        var w = Obj(tag);
+        w.Add<SpriteRenderer>();
+        if (circle) w.Add<CircleCollider2D>(); else w.Add<BoxCollider2D>();
+        w.Add<T>(s => s.GetType().GetField("animationSpeed").SetValue(s, 0.02f));
+        return w;
+    }
+
+    /// <summary>The texts and item sprites both inventories look up.</summary>
+    public static void InventoryHud()
+    {
+        foreach (var t in new[] { "Guide", "Namae", "ObjCount" }) Text(t);
+        foreach (var t in new[] { "PotionH", "PotionI", "PotionArmor", "LifeGem", "ManaPotion" })
+            Obj(t).Add<SpriteRenderer>(r => r.sprite = Host.Sprite(t));
+        Obj("Obj").Add<Image>();
+    }
 }

@@ -129,15 +129,6 @@ public class InventoryTests : GameTest
         Assert.False(GameObject.Find("Panel"));
     }
 
-    GameObject Weapon<T>(string tag, bool circle = false) where T : MonoBehaviour
-    {
-        var w = Make.Obj(tag);
-        w.Add<SpriteRenderer>();
-        if (circle) w.Add<CircleCollider2D>(); else w.Add<BoxCollider2D>();
-        w.Add<T>(s => s.GetType().GetField("animationSpeed").SetValue(s, 0.02f));
-        return w;
-    }
-
     [Fact]
     public void MeleeWeaponsEquipSwingAndHitEnemies()
     {
@@ -145,7 +136,7 @@ public class InventoryTests : GameTest
         GameObject[] weapons = null;
         Level(() =>
         {
-            weapons = new[] { Weapon<Weapon1>("W1"), Weapon<Weapon2>("W2"), Weapon<Weapon3>("W3"), Weapon<Weapon5>("W5", true) };
+            weapons = new[] { Make.Weapon<Weapon1>("W1"), Make.Weapon<Weapon2>("W2"), Make.Weapon<Weapon3>("W3"), Make.Weapon<Weapon5>("W5", true) };
             weapons[0].Add<W1>(); weapons[1].Add<W2>(); weapons[2].Add<W3>(); weapons[3].Add<W5>();
             enemy = Make.Enemy(1, health: 50);
         });
@@ -174,7 +165,7 @@ public class InventoryTests : GameTest
     public void ASwingHoldsTheFacingAndTheDeadPutTheirWeaponAway()
     {
         GameObject sword = null;
-        Level(() => sword = Weapon<Weapon1>("W1"));
+        Level(() => sword = Make.Weapon<Weapon1>("W1"));
         inventory.b1 = true;
         Host.Press("a");
         Host.Hold("mouse 0");

@@ -36,16 +36,9 @@ public class MultiplayerTests : GameTest
         {
             Make.Box("Ground", 0, -1, w: 60);
             Make.Obj("PlayerSpawn", -3, 0);
-            Make.Text("ArmorText");
-            Make.Obj("Health").Add<Health>();
-            for (int i = 1; i <= 6; i++) Make.Obj("H" + i).Add<Image>();
-            Make.Text("NBMana");
-            var fire = Make.Obj("FireBall");
-            fire.Add<SpriteRenderer>(); fire.Add<BoxCollider2D>();
+            Make.Hud();
             Make.Obj("Damage").Add<PlayerDamage>(d => { d.mana = 10; d.manaRegen = 1; d.fires = new List<GameObject>(); });
-            foreach (var t in new[] { "Guide", "Namae", "ObjCount" }) Make.Text(t);
-            foreach (var t in new[] { "PotionH", "PotionI", "PotionArmor", "LifeGem", "ManaPotion" }) Make.Obj(t).Add<SpriteRenderer>();
-            Make.Obj("Obj").Add<Image>();
+            Make.InventoryHud();
             Make.Obj("Inventory").Add<Inventory.MInventory>(i => { i.next = "p"; i.previous = "o"; });
             Make.Text("InteractUI");
             Make.Obj("FadeSystem").Add<Animator>();
@@ -221,15 +214,6 @@ public class MultiplayerTests : GameTest
         Assert.Equal(20f, Me.transform.position.x);
     }
 
-    GameObject Weapon<T>(string tag, bool circle = false) where T : MonoBehaviour
-    {
-        var w = Make.Obj(tag);
-        w.Add<SpriteRenderer>();
-        if (circle) w.Add<CircleCollider2D>(); else w.Add<BoxCollider2D>();
-        w.Add<T>(s => s.GetType().GetField("animationSpeed").SetValue(s, 0.02f));
-        return w;
-    }
-
     [Fact]
     public void WeaponsSwingOnTheLocalPlayerAndTheBowShootsNetworkArrows()
     {
@@ -243,7 +227,7 @@ public class MultiplayerTests : GameTest
         });
         Room(() =>
         {
-            weapons = new[] { Weapon<MWeapon1>("W1"), Weapon<MWeapon2>("W2"), Weapon<MWeapon3>("W3"), Weapon<MWeapon5>("W5", true) };
+            weapons = new[] { Make.Weapon<MWeapon1>("W1"), Make.Weapon<MWeapon2>("W2"), Make.Weapon<MWeapon3>("W3"), Make.Weapon<MWeapon5>("W5", true) };
             var bow = Make.Obj("W4");
             bow.Add<SpriteRenderer>();
             bow.Add<MWeapon4>();
