@@ -154,7 +154,7 @@ namespace UnityEngine
             => World.invokes.Add(new World.Invoke { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
     }
 
-    public sealed class Transform : Component, IEnumerable
+    public sealed class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -165,7 +165,6 @@ namespace UnityEngine
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p)
         {
@@ -188,7 +187,7 @@ namespace UnityEngine
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = parentT == null ? value : Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         internal Vector3 lossyScale
         {
             get
@@ -238,8 +237,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)World.time;
-        public static float unscaledTime => (float)World.unscaledTime;
-        public static int frameCount => World.frame;
     }
 
     public enum KeyCode { None, A, B, E, F, G, H, M, N, Y, Alpha1, Alpha2, Escape, LeftShift, Tab }
@@ -270,7 +267,6 @@ namespace UnityEngine
 
         public static bool GetKey(string name) => name != "None" && held.Contains(Check(name));
         public static bool GetKeyDown(string name) => name != "None" && down.Contains(Check(name));
-        public static bool GetKey(KeyCode key) => GetKey(Name(key));
         public static bool GetKeyDown(KeyCode key) => GetKeyDown(Name(key));
         public static bool GetButtonDown(string buttonName)
         {
@@ -308,9 +304,7 @@ namespace UnityEngine
             Application.Raise(message, trace, type);
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString());
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString());
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString());
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));

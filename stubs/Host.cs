@@ -144,7 +144,6 @@ namespace UnityEngine
 
         // ---- the server, seen from another client ----
         public static string Room => PhotonNetwork.room;
-        public static bool RoomExists(string name) => PhotonNetwork.rooms.ContainsKey(name);
 
         /// <summary>Another client opens a room.</summary>
         public static void OpenRoom(string name, string nick) => PhotonNetwork.rooms[name] = new List<Player> { PhotonNetwork.NewPlayer(nick) };

@@ -17,7 +17,6 @@ namespace UnityEngine
         public AudioClip clip;
         double startedAt = double.NegativeInfinity;
         public void Play() => startedAt = World.unscaledTime;
-        public void Stop() => startedAt = double.NegativeInfinity;
         public bool isPlaying => clip != null && World.unscaledTime - startedAt < clip.length;
     }
 

@@ -26,7 +26,6 @@ namespace Photon.Pun
         int read;
         public PhotonStream(bool write, object[] incomingData) { IsWriting = write; data = new List<object>(incomingData ?? new object[0]); }
         public bool IsWriting { get; }
-        public bool IsReading => !IsWriting;
         public void SendNext(object obj) => data.Add(obj);
         public object ReceiveNext() => data[read++];
         public object[] ToArray() => data.ToArray();

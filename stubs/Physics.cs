@@ -25,7 +25,6 @@ namespace UnityEngine
     public struct Bounds
     {
         public Vector3 center, extents;
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
         internal bool Overlaps(Bounds o) =>
@@ -73,16 +72,13 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Transform transform => collider.transform;
         public GameObject gameObject => collider.gameObject;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -144,7 +140,7 @@ namespace UnityEngine
         static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase)
         {
             if (self.destroyed || self.go.destroyed) return;
-            object arg = trigger ? other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? other : new Collision2D { collider = other };
             string name = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             foreach (var mb in self.go.components.OfType<MonoBehaviour>().ToList())
                 if (!mb.destroyed) World.Send(mb, name, arg);
@@ -171,7 +167,7 @@ namespace UnityEngine
                 double tMin = 0, tMax = distance;
                 if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref tMin, ref tMax) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref tMin, ref tMax)) continue;
                 if (best.collider == null || tMin < best.distance)
-                    best = new RaycastHit2D { collider = c, distance = (float)tMin, point = origin + d * (float)tMin };
+                    best = new RaycastHit2D { collider = c, distance = (float)tMin };
             }
             return best;
         }
@@ -194,7 +190,7 @@ namespace UnityEngine
                 extents = new Vector3(Math.Abs(size.x) / 2 + Math.Abs(end.x - origin.x) / 2, Math.Abs(size.y) / 2 + Math.Abs(end.y - origin.y) / 2, 0),
             };
             return Colliders(layerMask).Where(c => c.bounds.Overlaps(swept))
-                .Select(c => new RaycastHit2D { collider = c, point = c.bounds.center, distance = Vector2.Distance(origin, c.bounds.center) })
+                .Select(c => new RaycastHit2D { collider = c, distance = Vector2.Distance(origin, c.bounds.center) })
                 .OrderBy(h => h.distance).ToArray();
         }
     }
