@@ -57,7 +57,6 @@ namespace UnityEngine
             return methods[(t, name)] = m;
         }
 
-        internal static bool Has(MonoBehaviour mb, string name) => Find(mb.GetType(), name) != null;
 
         internal static void Send(MonoBehaviour mb, string name, params object[] args)
         {
