@@ -57,7 +57,6 @@ namespace UnityEngine
             return methods[(t, name)] = m;
         }
 
-
         internal static void Send(MonoBehaviour mb, string name, params object[] args)
         {
             var m = Find(mb.GetType(), name);
