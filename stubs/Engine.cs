@@ -75,7 +75,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        bool ActiveForSearch => activeInHierarchy && !asset;
 
         public void SetActive(bool value)
         {
@@ -112,9 +111,9 @@ namespace UnityEngine
             foreach (Transform child in g.transform.children.ToArray()) Collect(child.gameObject, list);
         }
 
-        public static GameObject Find(string name) => World.objects.FirstOrDefault(g => g.ActiveForSearch && g.name == name);
-        public static GameObject FindGameObjectWithTag(string tag) => World.objects.FirstOrDefault(g => g.ActiveForSearch && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => World.objects.Where(g => g.ActiveForSearch && g.tag == tag).ToArray();
+        public static GameObject Find(string name) => World.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        public static GameObject FindGameObjectWithTag(string tag) => World.objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+        public static GameObject[] FindGameObjectsWithTag(string tag) => World.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object

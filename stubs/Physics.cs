@@ -57,7 +57,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        internal bool Live => !destroyed && isEnabled && go.activeInHierarchy && !go.asset;
+        internal bool Live => !destroyed && isEnabled && go.activeInHierarchy;
     }
 
     public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; internal override Vector2 Size => size; }

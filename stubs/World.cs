@@ -43,7 +43,6 @@ namespace UnityEngine
             // Created without its constructor, as the engine does: only the engine's own state is set.
             ((Object)o).NewId();
             if (o is Behaviour b) b.isEnabled = true;
-            if (o is SpriteRenderer r) r.color = Color.white;
             return o;
         }
 
