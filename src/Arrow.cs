@@ -25,7 +25,7 @@ public class Arrow : MonoBehaviour {
 	{
 
 		if (col.transform.CompareTag("Wall") || col.transform.CompareTag("BallPic1") || col.transform.CompareTag("Wall2")
-		    || col.transform.CompareTag("Wall") || col.transform.CompareTag("Spiders") || col.transform.CompareTag("SpiderBoss")
+		    || col.transform.CompareTag("Enemy") || col.transform.CompareTag("Spiders") || col.transform.CompareTag("SpiderBoss")
 		    || col.transform.CompareTag("IceWall") || col.transform.CompareTag("IceBoss"))
 		{
 			Destroy(gameObject);

@@ -25,7 +25,7 @@ public class MArrow : MonoBehaviour
     void OnCollisionEnter2D(Collision2D col)
     {
         // Tag list decides which hits destroy the arrow; other tags let it pass.
-        if (col.transform.CompareTag("Wall") || col.transform.CompareTag("BallPic1") || col.transform.CompareTag("Wall2") || col.transform.CompareTag("Wall") || col.transform.CompareTag("Spiders") || col.transform.CompareTag("SpiderBoss") || col.transform.CompareTag("IceWall") || col.transform.CompareTag("IceBoss"))    //on détruit le projectile contre certain"tag"
+        if (col.transform.CompareTag("Wall") || col.transform.CompareTag("BallPic1") || col.transform.CompareTag("Wall2") || col.transform.CompareTag("Enemy") || col.transform.CompareTag("Spiders") || col.transform.CompareTag("SpiderBoss") || col.transform.CompareTag("IceWall") || col.transform.CompareTag("IceBoss"))    //on détruit le projectile contre certain"tag"
         {
             Destroy(gameObject);    //On détruit le projectile qui collisionne les Tag décris au dessu
         }

@@ -56,6 +56,12 @@ public class InventoryTests : GameTest
         Host.Run(1.3f);
         Assert.Contains("Knife", Host.Log);
         Assert.DoesNotContain("Sword", Host.Log);
+        Host.AddScene("Niveau 2", () => { Make.Player(); inventory = Make.Inventory(); });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Niveau 2");
+        Host.Step();
+        inventory.b1 = true;
+        Host.Run(1.3f);
+        Assert.Contains("Sword", Host.Log);
     }
 
     void OpenShop(int coins)
@@ -184,7 +190,7 @@ public class InventoryTests : GameTest
     [Fact]
     public void BowShootsArrowsTheFacingWayOncePerDamageRate()
     {
-        GameObject bow = null, arrow = null, enemy = null;
+        GameObject bow = null, arrow = null, enemy = null, behind = null;
         Level(() =>
         {
             bow = Make.Obj("W4");
@@ -196,6 +202,7 @@ public class InventoryTests : GameTest
             arrow.Add<BoxCollider2D>(b => b.size = new Vector2(0.5f, 0.2f));
             arrow.Add<Arrow>();
             enemy = Make.Enemy(-4, 0.8f);
+            behind = Make.Enemy(-6, 0.8f);
             Make.Box("Wall", -8, 0.8f);
         });
         inventory.b4 = true;
@@ -213,6 +220,6 @@ public class InventoryTests : GameTest
         Assert.Equal(2, GameObject.FindGameObjectsWithTag("Arrow").Length);
         Host.Release("mouse 0");
         Host.Run(0.5f);
-        Assert.Equal(6, enemy.Hp());
+        Assert.Equal((6, 10), (enemy.Hp(), behind.Hp()));
     }
 }

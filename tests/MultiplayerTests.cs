@@ -261,6 +261,9 @@ public class MultiplayerTests : GameTest
         Assert.Equal(2, arrows.Length);
         Assert.True(arrows[1].transform.position.x < -5);
         Assert.True(arrows[1].GetComponent<SpriteRenderer>().flipX);
+        Enemy(arrows[1].transform.position.x - 1);
+        Host.Run(0.1f);
+        Assert.False(arrows[1]);
     }
 
     [Fact]
@@ -287,6 +290,10 @@ public class MultiplayerTests : GameTest
         Host.Run(0.05f);
         Assert.True(Health.reborn);
         Assert.Equal(("Life Gem", "No More ..."), (Make.Shown("Namae"), Make.Shown("Guide")));
+        Object.Destroy(inv.gameObject);
+        Make.Obj("Inventory").Add<Inventory.MInventory>(i => { i.next = "p"; i.previous = "o"; i.b1 = true; });
+        Host.Run(1.3f);
+        Assert.Contains("Sword", Host.Log);
     }
 
     [Fact]

@@ -141,6 +141,7 @@ namespace Inventory
             axe.price=125;
             
             // Weapon order is sword, spear, knife, bow, axe, matching b1..b5 in Update.
+            weapons.Clear();
             weapons.Add(sword);
             weapons.Add(spear);
             weapons.Add(knife);

@@ -143,6 +143,7 @@ namespace Inventory
 
             // All the weapons are added to an inventory list to be easy to manage
             
+            weapons.Clear();
             weapons.Add(sword);
             // Weapon order is sword, spear, knife, bow, axe, matching b1..b5 in Update.
             weapons.Add(spear);
