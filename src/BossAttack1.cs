@@ -209,7 +209,7 @@ public class BossAttack1 : MonoBehaviour
         // by physics force, for example 4 × 50 = 200 per step.
         if (Vector3.Distance(posPlayer, transform.position) < 75
                 && Vector3.Distance(posPlayer, transform.position) > 8)
-            transform.Translate(force);
+            transform.Translate(force, Space.World);
         else
             rb.AddForce(force * 50);
 

@@ -12,13 +12,9 @@ public class MobLaser : MonoBehaviour
     public bool isLaunched;
     public bool launched;
 
-    /// <summary>
-    /// These are static, so all lasers share the transform, sprite and collider of whichever
-    /// instance ran Awake last.
-    /// </summary>
-    static Transform laser;
-    static SpriteRenderer spriteLaser;
-    static Collider2D colLaser;
+    Transform laser;
+    SpriteRenderer spriteLaser;
+    Collider2D colLaser;
 
     private Vector3 pos;
 

@@ -118,6 +118,10 @@ public class BossTests : GameTest
         Host.Run(2);
         Assert.Equal(4, Health.currentHealth);
         Assert.False(Boss1.isLaserLaunching);
+        GameObject.FindGameObjectWithTag("Boss1").GetComponent<Boss1>().followEnable = false;
+        At(1);
+        Host.Run(0.6f);
+        Assert.Equal(1, Health.currentHealth);
     }
 
     [Fact]

@@ -210,15 +210,19 @@ public class EnemyTests : GameTest
         GameObject mob = null, laser = null;
         Level(() =>
         {
-            mob = Make.Obj("Sorcier", 12, 0);
-            mob.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
-            mob.Add<BoxCollider2D>();
-            mob.Add<Seeker>();
-            laser = mob.Child(Make.Obj("Laser", 12, 0));
-            laser.Add<SpriteRenderer>();
-            laser.Add<BoxCollider2D>(b => b.size = new Vector2(0.3f, 0.3f));
-            laser.Add<MobLaser>(l => { l.damage = 2; l.bulletSpeed = 20; });
-            mob.Add<MobSorcier>(m => { m.minDistance = 3; m.attackRate = 0.5f; });
+            foreach (int x in new[] { 12, 40 })
+            {
+                var m = Make.Obj("Sorcier", x, 0);
+                m.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
+                m.Add<BoxCollider2D>();
+                m.Add<Seeker>();
+                var l = m.Child(Make.Obj("Laser", x, 0));
+                l.Add<SpriteRenderer>();
+                l.Add<BoxCollider2D>(b => b.size = new Vector2(0.3f, 0.3f));
+                l.Add<MobLaser>(b => { b.damage = 2; b.bulletSpeed = 20; });
+                m.Add<MobSorcier>(s => { s.minDistance = 3; s.attackRate = 0.5f; });
+                if (mob == null) (mob, laser) = (m, l);
+            }
         });
         Host.Run(0.4f);
         Assert.True(mob.transform.position.x < 12);
