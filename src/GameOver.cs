@@ -23,8 +23,6 @@ public class GameOver : MonoBehaviour
 
     void Update()
     {
-        // isGameOver is cleared every frame and set only by Show after its delay.
-        isGameOver = false;
         if(PlayerHealth.instance.currentHealth <= 0){
             // A stored reborn revives the player with 2 health and 4 s of invincibility instead of
             // ending the game, and is then used up.
@@ -45,6 +43,8 @@ public class GameOver : MonoBehaviour
         }
         else
         {
+            // isGameOver is set by Show after its delay and cleared once health is above 0.
+            isGameOver = false;
             GameOverUI.SetActive(false);
         }
     }

@@ -35,6 +35,7 @@ public class PlayerHealth : MonoBehaviour {
 		graphics = GameObject.FindGameObjectWithTag("Player").GetComponent<SpriteRenderer>();
 		armorText = GameObject.FindGameObjectWithTag("ArmorText").GetComponent<Text>();
 		health = GameObject.FindGameObjectWithTag("Health").GetComponent<Health>();
+		currentHealth = maxHealth;
 		
 		if (instance != null)
 		{
@@ -46,7 +47,6 @@ public class PlayerHealth : MonoBehaviour {
 	}
 
 	void Start () {
-		currentHealth = maxHealth;
 		health.SetBaseHealth(maxHealth);
 	}
 

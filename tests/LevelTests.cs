@@ -195,6 +195,7 @@ public class LevelTests : GameTest
         (Position.instance.player_x, Position.instance.player_y) = (7, 1);
         TimeForSave.instance.hours = 21;
         PlayerDamage.instance.mana = 33;
+        PlayerHealth.instance.currentHealth = 4;
         SaveData.instance.SaveToJson();
         Host.Load("Niveau 1");
         Host.Run(0.05f);
@@ -202,6 +203,7 @@ public class LevelTests : GameTest
         Host.Run(0.05f);
         Assert.Equal(21, GameObject.FindGameObjectWithTag("Volume").GetComponent<DayNightCycle>().hours);
         Assert.True(PlayerDamage.instance.mana >= 33);
+        Assert.Equal(4, PlayerHealth.instance.currentHealth);
         Assert.False(PlayerMovement.instance.enabled);
         Host.Run(0.5f);
         Assert.True(new Vector3(7, 1) == player.transform.position);

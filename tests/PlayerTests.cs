@@ -203,6 +203,8 @@ public class PlayerTests : GameTest
         for (int i = 0; i < 10 && !ui.activeSelf; i++) Host.Step();
         Assert.True(ui.activeSelf && GameOver.isGameOver);
         Assert.Equal(0f, Time.timeScale);
+        Host.Step();
+        Assert.True(GameOver.isGameOver);
     }
 
     [Fact]
