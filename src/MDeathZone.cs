@@ -26,7 +26,7 @@ public class MDeathZone : MonoBehaviourPunCallbacks
     void OnTriggerEnter2D(Collider2D col)
     {
 
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
         {
             StartCoroutine(ReplacePlayer(col));
         }

@@ -51,11 +51,11 @@ public class MPlayerHealth : MonoBehaviourPunCallbacks, IPunObservable
         {
             currentHealth = 6;
         }
-        if (armorText != null)
+        if (armorText != null && photonView.IsMine)
         {
             armorText.text = armor.ToString();
         }
-        if (health != null)
+        if (health != null && photonView.IsMine)
         {
             health.SetHealth(currentHealth);
         }

@@ -40,8 +40,8 @@ public class MPlayerMovementbis : MonoBehaviourPunCallbacks
     public string downKey;
 
     //Variable définissant les composantes , sprites, etc.
-    private static Rigidbody2D rb;
-    private static Animator animator;
+    private Rigidbody2D rb;
+    private Animator animator;
     private static SpriteRenderer spriteRenderer;
     private static LayerMask collisionLayer;         //Le layer ou il va vérifier la condition "IsGrounded"
     public static MPlayerMovementbis instance;

@@ -67,12 +67,20 @@ namespace Photon.Pun
         internal static readonly Dictionary<string, List<Player>> rooms = new Dictionary<string, List<Player>>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly Queue<Action> replies = new Queue<Action>();
+        /// <summary>What this client made with Instantiate; PUN destroys it when the client leaves the room.</summary>
+        static readonly List<GameObject> made = new List<GameObject>();
         static int lastActor = 1;
 
         internal static void Reset()
         {
-            state = State.Disconnected; room = null; rooms.Clear(); prefabs.Clear(); replies.Clear();
+            state = State.Disconnected; room = null; rooms.Clear(); prefabs.Clear(); replies.Clear(); made.Clear();
             LocalPlayer = new Player { ActorNumber = 1 }; lastActor = 1;
+        }
+
+        static void DestroyMade()
+        {
+            foreach (var go in made) if (go) UnityEngine.Object.Destroy(go);
+            made.Clear();
         }
 
         internal static Player NewPlayer(string nick) => new Player { NickName = nick, ActorNumber = ++lastActor };
@@ -141,6 +149,7 @@ namespace Photon.Pun
             {
                 rooms[room].Remove(LocalPlayer);
                 if (rooms[room].Count == 0) rooms.Remove(room);
+                DestroyMade();
                 room = null;
                 state = State.Master;
                 Reply(cb => cb.OnLeftRoom());
@@ -154,6 +163,7 @@ namespace Photon.Pun
             {
                 players.Remove(LocalPlayer);
                 if (players.Count == 0) rooms.Remove(room);
+                DestroyMade();
             }
             room = null;
             state = State.Disconnected;
@@ -168,6 +178,7 @@ namespace Photon.Pun
             }
             var go = World.Instantiate(prefab, position, rotation, false);
             foreach (var view in go.GetComponentsInChildren<PhotonView>()) view.owner = LocalPlayer.ActorNumber;
+            made.Add(go);
             World.AwakeTree(go);
             return go;
         }

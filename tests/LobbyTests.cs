@@ -131,6 +131,7 @@ public class LobbyTests : GameTest
         GameManager.Instance.LeaveRoom();
         Host.Run(0.1f);
         Assert.Equal(("MainMenu", null), (Active, Host.Room));
+        Assert.False(me);
     }
 
     [Fact]
@@ -147,6 +148,8 @@ public class LobbyTests : GameTest
         Host.Run(0.1f);
         Application.Quit();
         Assert.Null(Host.Room);
+        Host.Step();
+        Assert.False(MPlayerManager.LocalPlayerInstance);
     }
 
     [Fact]

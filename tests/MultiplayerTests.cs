@@ -50,6 +50,14 @@ public class MultiplayerTests : GameTest
 
     void At(float x, float y = 0) { Me.transform.position = new Vector3(x, y); Host.Run(0.05f); }
 
+    /// <summary>Another client's copy of the player prefab, owned by that client from its Awake on.</summary>
+    static GameObject Other(float x, float y = 0)
+    {
+        GameObject other = null;
+        Host.Build(() => Host.OwnedByOther(other = PhotonNetwork.Instantiate("Player", new Vector3(x, y), Quaternion.identity)));
+        return other;
+    }
+
     static GameObject Enemy(float x, int armor = 1)
     {
         var e = Make.Obj("Enemy", x, 0);
@@ -105,20 +113,26 @@ public class MultiplayerTests : GameTest
     [Fact]
     public void SimplerMovementWalksJumpsAndFaces()
     {
-        GameObject p = null;
+        GameObject p = null, other = null;
         Room(() =>
         {
-            p = Make.Obj("Bis", 20, 0);
-            p.Add<PhotonView>();
-            p.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
-            p.Add<Animator>();
-            p.Add<MPlayerMovementbis>(m => { m.moveSpeed = 300; m.jumpForce = 300; m.radius = 0.2f; m.rightKey = "d"; m.leftKey = "q"; m.upKey = "z"; m.downKey = "s"; m.groundCheck = p.Child(Make.Obj("Check", 20, -0.6f)).transform; });
+            foreach (int x in new[] { 20, 30 })
+            {
+                other = Make.Obj("Bis", x, 0);
+                other.Add<PhotonView>();
+                other.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
+                other.Add<Animator>();
+                other.Add<MPlayerMovementbis>(m => { m.moveSpeed = 300; m.jumpForce = 300; m.radius = 0.2f; m.rightKey = "d"; m.leftKey = "q"; m.upKey = "z"; m.downKey = "s"; m.groundCheck = other.Child(Make.Obj("Check", x, -0.6f)).transform; });
+                p ??= other;
+            }
+            Host.OwnedByOther(other);
         });
         Host.Hold("q");
         Host.Run(0.5f);
         var body = p.GetComponent<Rigidbody2D>();
         Assert.Equal(-6f, body.velocity.x, 1);
         Assert.True(p.transform.localScale.x < 0);
+        Assert.Equal(30f, other.transform.position.x);
         Host.Release("q");
         Host.Press("space");
         Host.Run(0.05f);
@@ -146,6 +160,8 @@ public class MultiplayerTests : GameTest
         Host.Press("h");
         Host.Run(0.05f);
         Assert.Equal(5, h.currentHealth);
+        Other(5).GetComponent<MPlayerHealth>().armor = 2;
+        Host.Run(0.05f);
         Assert.False(GameObject.FindGameObjectWithTag("H3").GetComponent<Image>().enabled);
         Assert.Equal("0", GameObject.Find("ArmorText").GetComponent<Text>().text);
         var send = new PhotonStream(true, null);
@@ -183,6 +199,10 @@ public class MultiplayerTests : GameTest
         Assert.Equal(4, Health.currentHealth);
         Assert.True(new Vector3(-3, 0) == Me.transform.position);
         Host.Run(1);
+        Assert.True(Move.enabled);
+        Other(10, -5);
+        Host.Run(0.6f);
+        Assert.Equal(4, Health.currentHealth);
         Assert.True(Move.enabled);
     }
 
