@@ -27,13 +27,14 @@ static class Program
             Obj("NBMana").AddComponent<Text>();
             var fire = Obj("FireBall");
             fire.AddComponent<SpriteRenderer>();
+            fire.AddComponent<Rigidbody2D>().gravityScale = 0;
             fire.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
             fire.AddComponent<fireball>().enabled = false;
 
             player = Obj("Player");
             var check = Obj("GroundCheck", 0, -0.6f);
             check.transform.SetParent(player.transform);
-            player.AddComponent<Rigidbody2D>().gravityScale = 0;
+            player.AddComponent<Rigidbody2D>();
             player.AddComponent<BoxCollider2D>();
             player.AddComponent<SpriteRenderer>();
             player.AddComponent<Animator>();
@@ -46,7 +47,7 @@ static class Program
             damage.fires = new System.Collections.Generic.List<GameObject>();
 
             enemy = Obj("Enemy", 10, 0);
-            enemy.AddComponent<Rigidbody2D>().gravityScale = 0;
+            enemy.AddComponent<Rigidbody2D>();
             enemy.AddComponent<BoxCollider2D>();
             var health = enemy.AddComponent<EnemyHealth>();
             health.graphics = enemy.AddComponent<SpriteRenderer>();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics (UnityEngine): bodies, axis-aligned colliders, contact and trigger messages, and queries; no collision response.
+// Stand-in for Unity's 2D physics (UnityEngine): bodies, axis-aligned colliders, contact and trigger messages, queries, and a plain push out of static colliders.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,10 +31,14 @@ namespace UnityEngine
             Math.Abs(center.x - o.center.x) <= extents.x + o.extents.x && Math.Abs(center.y - o.center.y) <= extents.y + o.extents.y;
     }
 
+    /// <summary>The physics material the editor sets on a collider: how much of its speed a body keeps when it bounces.</summary>
+    public class PhysicsMaterial2D { public float bounciness; }
+
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
+        public PhysicsMaterial2D sharedMaterial;
         internal virtual Vector2 Size => Vector2.one;
         public Bounds bounds
         {
@@ -129,6 +133,34 @@ namespace UnityEngine
                 else if (pair.Value) Message(pair.Key, true, "Stay");
             }
             contacts = now;
+            foreach (var pair in now)
+                if (!pair.Value) { Resolve(pair.Key.Item1, pair.Key.Item2); Resolve(pair.Key.Item2, pair.Key.Item1); }
+        }
+
+        /// <summary>Pushes a body's solid collider out of a solid collider that has no body, along the axis of least overlap.</summary>
+        static void Resolve(Collider2D self, Collider2D wall)
+        {
+            Rigidbody2D rb = self.attachedRigidbody;
+            if (rb == null || wall.attachedRigidbody != null || !self.Live || !wall.Live) return;
+            Bounds a = self.bounds, b = wall.bounds;
+            float dx = a.center.x - b.center.x, dy = a.center.y - b.center.y;
+            float ox = a.extents.x + b.extents.x - Math.Abs(dx), oy = a.extents.y + b.extents.y - Math.Abs(dy);
+            if (ox < 0 || oy < 0) return;
+            float bounce = self.sharedMaterial?.bounciness ?? 0f;
+            Vector2 v = rb.velocity;
+            if (ox < oy)
+            {
+                float side = dx < 0 ? -1 : 1;
+                rb.position += new Vector2(side * ox, 0);
+                if (v.x * side < 0) v.x = -v.x * bounce;
+            }
+            else
+            {
+                float side = dy < 0 ? -1 : 1;
+                rb.position += new Vector2(0, side * oy);
+                if (v.y * side < 0) v.y = -v.y * bounce;
+            }
+            rb.velocity = v;
         }
 
         static void Message((Collider2D a, Collider2D b) pair, bool trigger, string phase)

@@ -170,8 +170,8 @@ public class BossTests : GameTest
         GameObject boss = null, hand = null;
         Arena(() =>
         {
-            boss = Make.Box("MageBoss", 20, 0);
-            boss.Add<SpriteRenderer>();
+            boss = Body("MageBoss", 20, 0);
+            boss.Add<BoxCollider2D>();
             boss.Add<MageBoss>(m => { m.bounceRate = 1; m.zoneSpeed = 1; });
             var zone = Body("MageZone", 50, 50);
             zone.Add<CapsuleCollider2D>();
@@ -179,7 +179,7 @@ public class BossTests : GameTest
             zone.Child(Make.Obj("Stage1", 50, 50)).Add<SpriteRenderer>().gameObject.Add<CircleCollider2D>(c => c.enabled = false);
             zone.Child(Make.Obj("Stage2", 50, 50)).Add<SpriteRenderer>();
             var bounce = Body("MageBounce", 50, 50);
-            bounce.Add<CircleCollider2D>();
+            bounce.Add<CircleCollider2D>(c => c.sharedMaterial = new PhysicsMaterial2D { bounciness = 1 });
             bounce.Add<AttackBounce>(b => { b.enabled = false; b.speed = 5; b.bounceLimit = 3; });
             hand = Make.Box("Hand", 25, 8);
             hand.Add<MageHand>();
@@ -200,6 +200,18 @@ public class BossTests : GameTest
         Hit("W2", shot.transform.position);
         Host.Run(0.05f);
         Assert.False(shot);
+        Make.Box("Wall", 97, 0);
+        Make.Box("Wall", 103, 0);
+        shot = GameObject.FindGameObjectsWithTag("MageBounce").Last();
+        shot.transform.position = new Vector3(100, 0);
+        var body = shot.GetComponent<Rigidbody2D>();
+        body.velocity = new Vector2(5, 0);
+        var bounces = shot.GetComponent<AttackBounce>();
+        int before = bounces.bounce;
+        Host.Run(0.5f);
+        Assert.Equal((-5f, before + 1), (body.velocity.x, bounces.bounce));
+        Host.Run(1.6f);
+        Assert.False(shot);
         Hit("Spiders", hand.transform.position);
         Host.Run(0.05f);
         Assert.Equal(62, MageBoss.hp);
@@ -219,6 +231,7 @@ public class BossTests : GameTest
         GameObject boss = null, spider = null, fly = null;
         Arena(() =>
         {
+            Make.Box("Ground", 15, -1, w: 40);
             boss = Body("SpiderBoss", 20, 0);
             boss.Add<CapsuleCollider2D>();
             boss.Add<Seeker>();
@@ -253,6 +266,8 @@ public class BossTests : GameTest
         Host.Run(0.5f);
         Assert.True(GameObject.FindGameObjectsWithTag("SpiderZone").Length >= 2);
         Assert.True(boss.transform.position.x < 20);
+        Assert.Equal(1f, boss.GetComponent<Rigidbody2D>().gravityScale);
+        Assert.Equal(0f, boss.transform.position.y, 3);
         boss.GetComponent<SpyderBoss>().hp = 0;
         Host.Run(0.05f);
         Assert.True(LevelDone);

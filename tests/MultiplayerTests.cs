@@ -255,6 +255,7 @@ public class MultiplayerTests : GameTest
             template.Add<SpriteRenderer>(); template.Add<BoxCollider2D>(); template.Add<MArrow>();
             enemy = Enemy(1);
         });
+        foreach (var w in weapons) w.transform.SetParent(Me.transform);
         var inv = Inventory.MInventory.instance;
         inv.b1 = inv.b2 = inv.b3 = inv.b4 = inv.b5 = true;
         int[] slot = { 0, 1, 2, 4 };
@@ -271,6 +272,7 @@ public class MultiplayerTests : GameTest
             Host.Press("a");
             Host.Step();
         }
+        At(0);
         PlayerDamage.actualWeapon = 3;
         Move.isFlipped = -1;
         Host.Press("a");

@@ -66,6 +66,12 @@ public class PlayerTests : GameTest
         Host.Press("z");
         Host.Run(0.05f);
         Assert.Equal(10f, Body.velocity.y, 1);
+        Body.gravityScale = 1;
+        Host.Run(1);
+        Assert.True(player.transform.position.y > 4);
+        Host.Run(2);
+        Assert.Equal(0f, player.transform.position.y, 3);
+        Assert.False(player.GetComponent<Animator>().GetBool("isJumping"));
     }
 
     [Fact]
