@@ -49,9 +49,9 @@ public class AttackZone : MonoBehaviour
         {
             GetComponentInChildren<CircleCollider2D>().enabled = true;
             GetComponent<SpriteRenderer>().enabled = false;
-            // Runs every frame once colliding, so a new Expand coroutine starts each frame; the
-            // first to finish destroys the object.
+            // Expand starts once: disabling this script stops Update, and the coroutine runs on.
             StartCoroutine(Expand());
+            enabled = false;
         }
 
     }

@@ -35,7 +35,7 @@ public class AudioManager : MonoBehaviour
             audioSource.clip = playlist[6];
             audioSource.Play();
         }
-        if (Boss1.isInZone || IceBoss.isInRange || MageBoss.isInRange || SpyderMob.isInRange)
+        if (!GameOver.isGameOver && (Boss1.isInZone || IceBoss.isInRange || MageBoss.isInRange || SpyderMob.isInRange))
         {
             // Switches only when neither fight track is set, so a fight track already playing is
             // not restarted every frame.

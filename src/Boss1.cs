@@ -59,7 +59,7 @@ public class Boss1 : MonoBehaviour
     private void OnTriggerStay2D(Collider2D col) 
     {
         
-            isInRange = true;
+            isInRange |= col.CompareTag("Player");
             if (col.CompareTag("Player") && !danger) 
             {
                 StartCoroutine(Damage());
@@ -80,6 +80,12 @@ public class Boss1 : MonoBehaviour
             danger = false;
             PlayerHealth.instance.TakeDamage(damage);
         }    
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        if (other.CompareTag("Player"))
+            isInRange = false;
     }
 
     /// <summary>

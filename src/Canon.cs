@@ -13,6 +13,7 @@ public class Canon : MonoBehaviour
     public float fireRate;
 
     public bool isFiring;
+    private bool isReloading;
 
 
     void Awake()
@@ -24,9 +25,9 @@ public class Canon : MonoBehaviour
 
     void Update()
     {
-        // Each idle frame starts another LaunchBullet, and each one snaps the bullet home and sets
-        // isFiring after fireRate seconds.
-        if (!isFiring)
+        // An idle frame starts one LaunchBullet, which snaps the bullet home and sets isFiring
+        // after fireRate seconds.
+        if (!isFiring && !isReloading)
         {
             StartCoroutine(LaunchBullet());
         }
@@ -64,9 +65,11 @@ public class Canon : MonoBehaviour
 
     IEnumerator LaunchBullet()
     {
+        isReloading = true;
         bullet.position = initialPosition;
         yield return new WaitForSeconds(fireRate);
         isFiring = true;
+        isReloading = false;
 
     }
 }

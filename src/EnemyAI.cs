@@ -62,7 +62,7 @@ public class EnemyAI : MonoBehaviour
         }
 
         //See if is grounded
-        isGrounded = !(Physics2D.Raycast(transform.position, -Vector3.up, GetComponent<Collider2D>().bounds.extents.y, jumpCheckOffset));
+        isGrounded = Physics2D.Raycast(transform.position, -Vector3.up, GetComponent<Collider2D>().bounds.extents.y + jumpCheckOffset, LayerMask.GetMask("Default"));
 
         //Direction Calc
         Vector2 direction = ((Vector2)path.vectorPath[currentWaypoint] - rb.position).normalized;

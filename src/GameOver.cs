@@ -7,6 +7,7 @@ public class GameOver : MonoBehaviour
     public GameObject GameOverUI;
 
     public static bool isGameOver;
+    private bool isShowing;
     /// <summary>
     /// Unity creates MonoBehaviours through scene loading or AddComponent, and neither calls this
     /// constructor.
@@ -37,14 +38,19 @@ public class GameOver : MonoBehaviour
                 StartCoroutine(PlayerHealth.instance.HandleInvincibilityDelay(4f));
                 return;
             } 
-            // Show starts every frame while health stays at or below zero. Each run freezes the
-            // player, then waits 1.75 s before showing the screen.
-            StartCoroutine(Show());
+            // Show starts once while health stays at or below zero. It freezes the player, then
+            // waits 1.75 s before showing the screen.
+            if (!isShowing)
+            {
+                isShowing = true;
+                StartCoroutine(Show());
+            }
         }
         else
         {
             // isGameOver is set by Show after its delay and cleared once health is above 0.
             isGameOver = false;
+            isShowing = false;
             GameOverUI.SetActive(false);
         }
     }

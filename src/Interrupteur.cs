@@ -25,14 +25,16 @@ public class Interrupteur : MonoBehaviour
     {
         if (!col.transform.CompareTag("Player") && !col.transform.CompareTag("Enemy")) { return; }
 
+        // Stepping back on cancels a countdown that is still running.
+        StopAllCoroutines();
         isActivated = true;
         button[0].enabled = false;
     }
 
     private void OnTriggerExit2D(Collider2D other)
     {
-        // Any collider leaving starts a countdown, even if something is still standing on the
-        // switch.
+        if (!other.transform.CompareTag("Player") && !other.transform.CompareTag("Enemy")) { return; }
+
         StartCoroutine(Wait());
     }
 

@@ -29,7 +29,7 @@ public class LoadSpecificScene : MonoBehaviour
 
     void Update()
     {
-        if (isInRange && Input.GetKeyDown(KeyCode.E))
+        if (isInRange && !isChange && Input.GetKeyDown(KeyCode.E))
         {
             interact.enabled = false;
             player.horizontalMovement = 0;

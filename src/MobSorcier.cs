@@ -20,11 +20,10 @@ public class MobSorcier : MonoBehaviour
     public bool isLaserLaunching;
 
     /// <summary>
-    /// Static, so every MobSorcier shares one target and each FixedUpdate overwrites it for all of
-    /// them.
+    /// Each MobSorcier keeps its own target, the player closest to it.
     /// </summary>
     [Header("Pathfinding")]
-    public static Transform target;
+    public Transform target;
     public float pathUpdateSeconds = 0.5f;
     private Path path;
     private int currentWaypoint = 0;

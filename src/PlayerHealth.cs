@@ -134,6 +134,8 @@ public class PlayerHealth : MonoBehaviour {
 			currentHealth -= damage;
 			if (currentHealth <= 0) return;
 
+			// A window still running is replaced, not cut short by its own end.
+			StopAllCoroutines();
 			isInvincible = true;
 		
 		

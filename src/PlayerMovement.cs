@@ -189,7 +189,7 @@ public class PlayerMovement : MonoBehaviour
     {
         // Zeroing vertical speed first gives the same height whether the player is rising or
         // falling.
-        rb.velocity = new Vector2(horizontalMovement, 0);
+        rb.velocity = new Vector2(rb.velocity.x, 0);
         rb.AddForce(Vector2.up * force);
         doubleJump = false;
         yield return new WaitForSeconds(0.5f);

@@ -132,7 +132,7 @@ public class Shop : MonoBehaviour
     {
         // Opening the shop only shows the UI; input is read once isShoping turns true 0.6 seconds
         // later, so the same E press does not close it again.
-        if (isInRange == true && Input.GetKeyDown(KeyCode.E))
+        if (isInRange == true && !isShoping && Input.GetKeyDown(KeyCode.E))
         {
             interact.enabled = false;
 			isFirstShoping = true;
@@ -223,9 +223,9 @@ public class Shop : MonoBehaviour
 				{
 					Weapons Weapon;
 					Weapon = Inventory.Inventory.weapons[currentItem];
-					// A purchase needs coinsCount at least equal to the price; otherwise nothing
-					// changes.
-					if (Inventory.Inventory.instance.coinsCount >= Weapon.price)
+					// A purchase needs a weapon not yet possessed and coinsCount at least equal to
+					// the price; otherwise nothing changes.
+					if (!Weapon.possessed && Inventory.Inventory.instance.coinsCount >= Weapon.price)
 					{
 						Inventory.Inventory.instance.coinsCount -= Weapon.price;
 						Weapon.possessed = true;

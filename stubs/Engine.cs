@@ -149,6 +149,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
+        public void StopAllCoroutines() { foreach (var c in World.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true; }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
             => World.invokes.Add(new World.Invoke { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
     }

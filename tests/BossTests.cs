@@ -108,7 +108,7 @@ public class BossTests : GameTest
         Assert.Equal(5, Health.currentHealth);
         At(10, 0);
         Host.Run(1.2f);
-        Assert.True(Health.currentHealth <= 3);
+        Assert.Equal(4, Health.currentHealth);
         Assert.False(Boss1.isBallLaunching && Boss1.isLaserLaunching);
         Health.currentHealth = 6;
         Health.isInvincible = false;
@@ -191,6 +191,7 @@ public class BossTests : GameTest
         var zone = GameObject.FindGameObjectsWithTag("MageZone").Last().GetComponent<AttackZone>();
         Host.Run(0.8f);
         Assert.True(zone.isColliding && zone.transform.GetChild(1).GetComponent<SpriteRenderer>().enabled);
+        Assert.False(zone.transform.GetChild(0).GetComponent<SpriteRenderer>().enabled);
         Host.Run(0.6f);
         Assert.False(zone);
         var shot = GameObject.FindGameObjectsWithTag("MageBounce").Last();
@@ -255,6 +256,11 @@ public class BossTests : GameTest
         Assert.True(spider.transform.position.x < 10 && SpyderMob.isInRange);
         Assert.False(boss.GetComponent<SpriteRenderer>().enabled || BarShown);
         Assert.Single(GameObject.FindGameObjectsWithTag("SpiderZone"));
+        var legs = spider.GetComponent<Rigidbody2D>();
+        At(spider.transform.position.x, 6);
+        Host.Run(0.7f);
+        Assert.True(legs.velocity.y > 5);
+        (spider.transform.position, legs.velocity) = (new Vector3(spider.transform.position.x, 0), Vector2.zero);
         At(spider.transform.position.x);
         Assert.Equal(4, Health.currentHealth);
         Hit("W5", spider.transform.position);
@@ -268,6 +274,9 @@ public class BossTests : GameTest
         Assert.True(boss.transform.position.x < 20);
         Assert.Equal(1f, boss.GetComponent<Rigidbody2D>().gravityScale);
         Assert.Equal(0f, boss.transform.position.y, 3);
+        At(boss.transform.position.x, 6);
+        Host.Run(0.7f);
+        Assert.True(boss.transform.position.y > 0.5f);
         boss.GetComponent<SpyderBoss>().hp = 0;
         Host.Run(0.05f);
         Assert.True(LevelDone);

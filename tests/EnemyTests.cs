@@ -46,9 +46,14 @@ public class EnemyTests : GameTest
         Level(() => e = Chaser(20, 0));
         Host.Run(1);
         Assert.Equal(20f, e.transform.position.x);
+        var body = e.GetComponent<Rigidbody2D>();
         e.transform.position = new Vector3(0, -5);
         Host.Run(0.6f);
-        Assert.True(e.GetComponent<Rigidbody2D>().velocity.y > 1);
+        Assert.InRange(body.velocity.y, 0.5f, 5);
+        Make.Box("Ground", 0, -6);
+        (e.transform.position, body.velocity) = (new Vector3(0, -5), Vector2.zero);
+        Host.Run(0.6f);
+        Assert.True(body.velocity.y > 5);
         var ai = e.GetComponent<EnemyAI>();
         var field = typeof(EnemyAI).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         var kept = field.GetValue(ai);
@@ -125,6 +130,12 @@ public class EnemyTests : GameTest
         ball.Add<Rigidbody2D>(rb => rb.gravityScale = 0);
         Host.Step();
         Assert.Equal(10f, canon.bullet.position.x);
+        Object.Destroy(ball);
+        canon.target.position = new Vector3(9, 0);
+        At(-20);
+        int shots = 0;
+        for (int i = 0; i < 120; i++) { bool was = canon.isFiring; Host.Step(); if (!was && canon.isFiring) shots++; }
+        Assert.Equal(3, shots);
     }
 
     [Fact]

@@ -113,6 +113,9 @@ public class InventoryTests : GameTest
         Host.Press("y");
         Host.Step();
         Assert.Equal(0, Shop.instance.currentItem);
+        Host.Press("b");
+        Host.Step();
+        Assert.Equal(100, inventory.coinsCount);
         Host.Press("n");
         Host.Run(0.05f);
         Assert.Equal(("Health Potion", "price : 10"), (ShopText("Name").text, ShopText("Price").text));

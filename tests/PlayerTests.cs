@@ -211,6 +211,9 @@ public class PlayerTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Host.Step();
         Assert.True(GameOver.isGameOver);
+        Time.timeScale = 1;
+        Host.Run(0.1f);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -83,13 +83,14 @@ public class SettingsTests : GameTest
         Assert.Contains(fight, new[] { clips[2], clips[3] });
         Host.Run(0.5f);
         Assert.Same(fight, source.clip);
-        Boss1.isInZone = false;
         GameOver.isGameOver = true;
         Host.Step();
         Assert.Same(clips[4], source.clip);
+        Host.Run(0.5f);
+        Boss1.isInZone = false;
         GameOver.isGameOver = false;
         FinalGate.AsBeenActivate = true;
-        Host.Run(0.5f);
+        Host.Step();
         Assert.Same(clips[4], source.clip);
         Host.Run(0.6f);
         Assert.Same(clips[6], source.clip);
