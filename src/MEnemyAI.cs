@@ -58,7 +58,7 @@ public class MEnemyAI : MonoBehaviourPunCallbacks
             PathFollow();
         }
         // Retargeting happens after moving, so this step still used the previous target. With no
-        // Player left, target becomes null.
+        // Player left, target becomes null and the enemy stops following.
         target = SearchClosestTarget();
     }
 
@@ -82,9 +82,9 @@ public class MEnemyAI : MonoBehaviourPunCallbacks
             return;
         }
 
-        // The ray's length is the collider's half-height, and jumpCheckOffset is passed as the
-        // layer mask. isGrounded is true when the ray hits nothing.
-        isGrounded = !Physics2D.Raycast(transform.position, -Vector3.up, GetComponent<Collider2D>().bounds.extents.y, jumpCheckOffset);
+        // The ray reaches jumpCheckOffset below the collider's bottom, on the Default layer.
+        // isGrounded is true when it hits the ground.
+        isGrounded = Physics2D.Raycast(transform.position, -Vector3.up, GetComponent<Collider2D>().bounds.extents.y + jumpCheckOffset, LayerMask.GetMask("Default"));
 
         //Direction calculation
 
@@ -117,11 +117,11 @@ public class MEnemyAI : MonoBehaviourPunCallbacks
             currentWaypoint++;
         }
 
-        // Any x velocity under 0.05, standing still included, faces the sprite left.
+        // The 0.05 dead zone keeps the sprite from flipping back and forth when nearly stopped.
         if (directionLookEnable)
         {
             //flip sprite
-            if (rb.velocity.x < 0.05f)
+            if (rb.velocity.x < -0.05f)
             {
                 transform.localScale = new Vector3(-1f * Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
             }
@@ -134,7 +134,7 @@ public class MEnemyAI : MonoBehaviourPunCallbacks
 
     bool TargetInDistance()
     {
-        return Vector2.Distance(transform.position, target.transform.position) < activateDistance;
+        return target != null && Vector2.Distance(transform.position, target.transform.position) < activateDistance;
     }
 
     private void OnPathComplete(Path p)

@@ -23,7 +23,7 @@ public class MEnemyHealth : MonoBehaviourPunCallbacks, IPunObservable
 
     void Update()
     {
-        if (currentHealth <= 0)
+        if (currentHealth <= 0 && photonView.IsMine)
             PhotonNetwork.Destroy(this.gameObject);
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Photon.Pun;
 
 public class MLadder : MonoBehaviour
 {
@@ -39,7 +40,7 @@ public class MLadder : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
         {
             interact.enabled = true;
             isInRange = true;
@@ -48,7 +49,7 @@ public class MLadder : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
         {
             isInRange = false;
             // Leaving makes every ladder solid again and ends climbing.

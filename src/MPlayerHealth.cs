@@ -27,6 +27,8 @@ public class MPlayerHealth : MonoBehaviourPunCallbacks, IPunObservable
         // Throws if ArmorText or Health UI objects are missing.
         armorText = GameObject.Find("ArmorText").GetComponent<Text>();
         health = GameObject.Find("Health").GetComponent<Health>();
+        // Only the local player's copy is the instance that game over and the inventory use.
+        if (!photonView.IsMine) return;
         if(instance != null)
         {
             Debug.LogWarning("Il y a plus d'un instance de playerHealth dans la scène");

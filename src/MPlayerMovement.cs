@@ -64,6 +64,8 @@ public class MPlayerMovement : MonoBehaviourPunCallbacks
         // Throws if the scene has no object tagged PlayerSpawn.
         playerSpawn = GameObject.FindGameObjectWithTag("PlayerSpawn").transform;
         collisionLayer = LayerMask.GetMask("Default");
+        // Only the local player's copy is the instance that the weapons and arrows read.
+        if (!photonView.IsMine) return;
         // A second instance still sets the shared spawn and layer above, but does not replace the
         // instance.
         if (instance != null)

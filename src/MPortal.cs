@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Photon.Pun;
 
 /// <summary>
 /// On E, fades and moves the local player to the object tagged "Portal".
@@ -39,7 +40,7 @@ public class MPortal : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
         {
             interact.enabled = true;
             isOnPortal = true;
@@ -48,8 +49,11 @@ public class MPortal : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D col)
     {
-        interact.enabled = false;
-        isOnPortal = false;
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
+        {
+            interact.enabled = false;
+            isOnPortal = false;
+        }
     }
 
     /// <summary>

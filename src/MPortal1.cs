@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Photon.Pun;
 
 /// <summary>
 /// Same flow as MPortal, but the destination is the object tagged "Portal0".
@@ -40,7 +41,7 @@ public class MPortal1 : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
         {
             interact.enabled = true;
             isOnPortal = true;
@@ -49,8 +50,11 @@ public class MPortal1 : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D col)
     {
-        interact.enabled = false;
-        isOnPortal = false;
+        if (col.CompareTag("Player") && col.GetComponent<PhotonView>().IsMine)
+        {
+            interact.enabled = false;
+            isOnPortal = false;
+        }
     }
 
     /// <summary>

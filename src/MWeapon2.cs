@@ -76,98 +76,96 @@ public class MWeapon2 : MonoBehaviour
     /// <summary>
     /// Thirteen steps move the x offset from -1.80 * flip to 0.2 * flip, mostly in 0.15 steps. With
     /// flip = 1 and the player at x = 0, the spear goes from -1.8 to 0.2. Each step rereads the
-    /// Player-tagged object, so the thrust tracks a moving player.
+    /// local player, so the thrust tracks a moving player.
     /// </summary>
     IEnumerator Animation() {
         isAnimating = true;
 
-        // This uses the first object tagged Player, whereas Update uses
-        // MPlayerManager.LocalPlayerInstance.
-        Vector3 test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        Vector3 test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.80f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.65f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.50f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.35f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.2f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -1.05f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -0.9f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -0.75f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -0.6f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -0.45f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += -0.1f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += 0.1f * flip;
         transform.position = test2;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = GameObject.FindGameObjectWithTag("Player").transform.position;
+        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
         test2.y += -0.5f;
         test2.x += 0.2f * flip;
         transform.position = test2;

@@ -96,12 +96,12 @@ public class WaveGame : MonoBehaviourPunCallbacks, IPunObservable
     {
         yield return new WaitForSeconds(pauseTime);
         this.nbWaves++;
-        // The tooltip mentions incNumber, but each wave adds exactly 1; with the default 2, wave 1
-        // spawns 3 per spawner.
-        this.nbEnemiesPerSpawns++;
+        // Each wave adds incNumber; with the defaults 2 and 1, wave 1 spawns 3 per spawner.
+        this.nbEnemiesPerSpawns += incNumber;
         nbWaveText.text = "Wave " + nbWaves;
+        // The next wave can only start once this one has finished spawning.
+        yield return StartCoroutine(SpawnEnemies(nbEnemiesPerSpawns));
         this.waveInAir = true;
-        StartCoroutine(SpawnEnemies(nbEnemiesPerSpawns));
     }
 
     IEnumerator SpawnEnemies(uint numberPerSpawns)
@@ -112,7 +112,9 @@ public class WaveGame : MonoBehaviourPunCallbacks, IPunObservable
         {
             foreach(Transform s in spawners)
             {
-                PhotonNetwork.Instantiate("EnnemiType1", s.position, Quaternion.identity);
+                // Only the owner of this wave loop, the master client, spawns for the room.
+                if (photonView.IsMine)
+                    PhotonNetwork.Instantiate("EnnemiType1", s.position, Quaternion.identity);
                 // One enemy every 2 seconds; 3 per spawner across 2 spawners takes 12 seconds.
                 yield return new WaitForSeconds(2);
             }

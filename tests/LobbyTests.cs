@@ -180,6 +180,7 @@ public class LobbyTests : GameTest
         {
             Make.Obj("EnemySpawnType1", 1, 0);
             waves = Make.Obj("Waves").Add<WaveGame>(w => w.spawners.Add(Make.Obj("Extra", 9, 0).transform));
+            waves.gameObject.Add<PhotonView>();
             Set(waves, "nbWaveText", wave = Make.Obj("Wave").Add<Text>());
             Set(waves, "nbEnemiesText", count = Make.Obj("Count").Add<Text>());
             Set(waves, "pauseTime", 1f);
@@ -191,12 +192,17 @@ public class LobbyTests : GameTest
         Assert.Equal("Wave 1", wave.text);
         Host.Run(0.05f);
         Assert.Equal("Enemies [1]", count.text);
-        Host.Run(6.2f);
-        Assert.Equal(4, GameObject.FindGameObjectsWithTag("EnemyType1").Length);
-        Assert.Equal(new[] { 9f, 1f }, GameObject.FindGameObjectsWithTag("EnemyType1").Take(2).Select(e => e.transform.position.x));
+        Host.Run(2.1f);
         foreach (var e in GameObject.FindGameObjectsWithTag("EnemyType1")) Object.Destroy(e);
         Host.Run(1.1f);
+        Assert.Equal("Wave 1", wave.text);
+        Host.Run(3);
+        Assert.Equal(new[] { 9f, 1f }, GameObject.FindGameObjectsWithTag("EnemyType1").Select(e => e.transform.position.x));
+        foreach (var e in GameObject.FindGameObjectsWithTag("EnemyType1")) Object.Destroy(e);
+        Host.OwnedByOther(waves.gameObject);
+        Host.Run(2.8f);
         Assert.Equal("Wave 2", wave.text);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("EnemyType1"));
 
         var send = new PhotonStream(true, null);
         waves.OnPhotonSerializeView(send, default);

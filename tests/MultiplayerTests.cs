@@ -58,6 +58,9 @@ public class MultiplayerTests : GameTest
         return other;
     }
 
+    /// <summary>Another client's player, already in the room before the local player spawns.</summary>
+    static void OtherFirst() => Host.OwnedByOther(PhotonNetwork.Instantiate("Player", new Vector3(-30, 0), Quaternion.identity));
+
     static GameObject Enemy(float x, int armor = 1)
     {
         var e = Make.Obj("Enemy", x, 0);
@@ -142,8 +145,9 @@ public class MultiplayerTests : GameTest
     [Fact]
     public void HealthFollowsTheSoloRulesAndTravelsOverTheNetwork()
     {
-        Room();
+        Room(OtherFirst);
         var h = Health;
+        Assert.Same(h, MPlayerHealth.instance);
         h.invincible = true;
         h.TakeDamage(3);
         Assert.Equal((6, false, true), (h.currentHealth, h.invincible, h.isInvincible));
@@ -166,7 +170,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal("0", GameObject.Find("ArmorText").GetComponent<Text>().text);
         var send = new PhotonStream(true, null);
         h.OnPhotonSerializeView(send, default);
-        var copy = Make.Obj("Copy").Add<MPlayerHealth>();
+        var copy = Make.Obj("Copy").Add<PhotonView>().gameObject.Add<MPlayerHealth>();
         copy.OnPhotonSerializeView(new PhotonStream(false, send.ToArray()), default);
         Assert.Equal(5, copy.currentHealth);
     }
@@ -223,6 +227,15 @@ public class MultiplayerTests : GameTest
         Host.Press("e");
         Host.Step();
         Assert.True(Move.isClimbing && box.isTrigger);
+        var other = Other(5);
+        Host.Run(0.05f);
+        other.transform.position = new Vector3(20, 0);
+        Host.Run(0.05f);
+        Assert.True(Move.isClimbing && box.isTrigger);
+        Host.Press("e");
+        Host.Run(0.7f);
+        Assert.Equal(5f, Me.transform.position.x);
+        other.transform.position = new Vector3(60, 0);
         At(20);
         Assert.False(Move.isClimbing || box.isTrigger);
         Host.Press("e");
@@ -254,6 +267,7 @@ public class MultiplayerTests : GameTest
             var template = Make.Obj("Arrow");
             template.Add<SpriteRenderer>(); template.Add<BoxCollider2D>(); template.Add<MArrow>();
             enemy = Enemy(1);
+            OtherFirst();
         });
         foreach (var w in weapons) w.transform.SetParent(Me.transform);
         var inv = Inventory.MInventory.instance;
@@ -349,6 +363,13 @@ public class MultiplayerTests : GameTest
         var e = PhotonNetwork.Instantiate("Slime", new Vector3(10, 0), Quaternion.identity);
         Host.Run(1);
         Assert.True(e.transform.position.x < 10 && e.transform.localScale.x < 0);
+        var legs = e.GetComponent<Rigidbody2D>();
+        e.transform.position = new Vector3(e.transform.position.x, 3);
+        At(e.transform.position.x, 9);
+        Host.Run(0.7f);
+        Assert.True(legs.velocity.y < 5);
+        legs.velocity = Vector2.zero;
+        At(0);
         e.transform.position = new Vector3(0.5f, 0);
         Host.Run(0.05f);
         Assert.Equal(3, Health.currentHealth);
