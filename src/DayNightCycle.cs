@@ -13,7 +13,7 @@ public class DayNightCycle : MonoBehaviour
     /// <summary>
     /// Fixed post-processing weight used in "Niveau 1", where ControlPPV never changes the weight.
     /// </summary>
-    private const double DIVIDE = 0.4916667;
+    private const double FIXED_WEIGHT = 0.4916667;
 
     public float seconds=0;
     public int mins=0;
@@ -34,9 +34,9 @@ public class DayNightCycle : MonoBehaviour
     void Start()
     {
         // Applies the stored Weight to the volume 3 s after start.
-        StartCoroutine(pute());
+        StartCoroutine(ApplyWeight());
     }
-    IEnumerator pute()
+    IEnumerator ApplyWeight()
     {
         yield return new WaitForSeconds(3);
         ppv.weight = Weight;
@@ -55,7 +55,7 @@ public class DayNightCycle : MonoBehaviour
 
         if (SceneManager.GetActiveScene().name == "Niveau 1")
         {
-            Weight = (float) DIVIDE;
+            Weight = (float) FIXED_WEIGHT;
         }
 
         // Each physics step copies the clock into TimeForSave, so a save holds the current time.
