@@ -26,10 +26,10 @@ public class MWeapon1 : MonoBehaviour
     }
 
     void Update() {
-        Vector3 test2 = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
-        test2.y += -0.5f;
-        test2.x += 0.4f * MPlayerMovement.instance.isFlipped;
-        transform.position = test2;
+        Vector3 pos = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
+        pos.y += -0.5f;
+        pos.x += 0.4f * MPlayerMovement.instance.isFlipped;
+        transform.position = pos;
 
         possessed = Inventory.MInventory.weapons[0].possessed;
         // Equipping needs weapon slot 0 selected, but unequipping only needs the weapon owned. A

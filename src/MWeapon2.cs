@@ -29,14 +29,14 @@ public class MWeapon2 : MonoBehaviour
     }
 
     void Update() {
-        Vector3 test2 = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
-        test2.y += -0.5f;
-        test2.x += -1.8f * MPlayerMovement.instance.isFlipped;
+        Vector3 pos = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
+        pos.y += -0.5f;
+        pos.x += -1.8f * MPlayerMovement.instance.isFlipped;
 
         // Update only places the spear while no thrust is running. Otherwise it would overwrite
         // the offsets the coroutine sets each step.
         if (!isFlipping) {
-            transform.position = test2;
+            transform.position = pos;
         }
         
         possessed = Inventory.MInventory.weapons[1].possessed;
@@ -81,94 +81,94 @@ public class MWeapon2 : MonoBehaviour
     IEnumerator Animation() {
         isAnimating = true;
 
-        Vector3 test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.80f * flip;
-        transform.position = test2;
+        Vector3 pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.80f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.65f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.65f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.50f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.50f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.35f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.35f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.2f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.2f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -1.05f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -1.05f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -0.9f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -0.9f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -0.75f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -0.75f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -0.6f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -0.6f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -0.45f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -0.45f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += -0.1f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += -0.1f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += 0.1f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += 0.1f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 
-        test2 = MPlayerManager.LocalPlayerInstance.transform.position;
-        test2.y += -0.5f;
-        test2.x += 0.2f * flip;
-        transform.position = test2;
+        pos = MPlayerManager.LocalPlayerInstance.transform.position;
+        pos.y += -0.5f;
+        pos.x += 0.2f * flip;
+        transform.position = pos;
 
         yield return new WaitForSeconds(animationSpeed);
 

@@ -30,12 +30,12 @@ public class MWeapon4 : MonoBehaviour
     }
 
     void Update() {
-        Vector3 test2 = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
-        test2.y += 0.8f;
-        test2.x += 0.4f * MPlayerMovement.instance.isFlipped;
-        bow.transform.position = test2;
+        Vector3 pos = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
+        pos.y += 0.8f;
+        pos.x += 0.4f * MPlayerMovement.instance.isFlipped;
+        bow.transform.position = pos;
         // The template arrow rides on the bow, 0.8 above the player.
-        arrow.transform.position = test2;
+        arrow.transform.position = pos;
 
         possessed = Inventory.MInventory.weapons[3].possessed;
         if (possessed && PlayerDamage.actualWeapon == 3 && !equip && Input.GetKeyDown(KeyCode.A)) {
@@ -56,9 +56,9 @@ public class MWeapon4 : MonoBehaviour
             // Spawned from the Photon resource named "Arrow" at this object's position, not the
             // bow's, with group 0. Arrow and collider are enabled on the new copy because the
             // template has them off.
-            var test = Photon.Pun.PhotonNetwork.Instantiate("Arrow", transform.position, Quaternion.identity, 0);
-            test.GetComponent<MArrow>().enabled = true;
-            test.GetComponent<BoxCollider2D>().enabled = true;
+            var clone = Photon.Pun.PhotonNetwork.Instantiate("Arrow", transform.position, Quaternion.identity, 0);
+            clone.GetComponent<MArrow>().enabled = true;
+            clone.GetComponent<BoxCollider2D>().enabled = true;
         }
     }
 

@@ -22,10 +22,10 @@ public class MWeapon5 : MonoBehaviour
     }
 
     void Update() {
-        Vector3 test2 = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
-        test2.y += -0.5f;
-        test2.x += 0.4f * MPlayerMovement.instance.isFlipped;
-        transform.position = test2;
+        Vector3 pos = MPlayerManager.LocalPlayerInstance.GetComponent<Transform>().position;
+        pos.y += -0.5f;
+        pos.x += 0.4f * MPlayerMovement.instance.isFlipped;
+        transform.position = pos;
 
         possessed = Inventory.MInventory.weapons[4].possessed;
         if (possessed && PlayerDamage.actualWeapon == 4 && !equip && Input.GetKeyDown(KeyCode.A)) {
