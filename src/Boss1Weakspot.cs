@@ -10,7 +10,7 @@ public class Boss1Weakspot : MonoBehaviour
     public static bool isDead;
     public int bossHp = 24;
     private static Slider slider;
-    private static GameObject Health;
+    private static GameObject health;
     public string name;
     private static Text bossName;
 
@@ -19,7 +19,7 @@ public class Boss1Weakspot : MonoBehaviour
         // maxValue is set from the inspector hp before any damage, so the bar starts full.
         slider = GameObject.FindGameObjectWithTag("BossHealth").GetComponent<Slider>(); 
         slider.maxValue = bossHp;
-        Health = GameObject.FindGameObjectWithTag("BossHealth");
+        health = GameObject.FindGameObjectWithTag("BossHealth");
         bossName = GameObject.FindGameObjectWithTag("BossName").GetComponent<Text>();
     }
 
@@ -59,17 +59,17 @@ public class Boss1Weakspot : MonoBehaviour
     {
         // All Image children of the bar are toggled together, so the fill and background hide at
         // the same time.
-        Image[] Images = Health.GetComponentsInChildren<Image>();
+        Image[] images = health.GetComponentsInChildren<Image>();
         if (bossName == null)  Debug.Log("oooookkkk");
         else if (!Boss1.isInZone) 
         {
-            foreach(Image image in Images)
+            foreach(Image image in images)
                 image.enabled = false;  
             bossName.enabled = false;
         } 
         else 
         {
-            foreach(Image image in Images)
+            foreach(Image image in images)
                 image.enabled = true;  
             bossName.enabled = true;
             bossName.text = name;
@@ -80,7 +80,7 @@ public class Boss1Weakspot : MonoBehaviour
         // "HandSpinner" is found each time.
         if (bossHp <= 0 || PlayerDamage.instance.isDead) 
         {
-            foreach(Image image in Images)
+            foreach(Image image in images)
                 image.enabled = false;
             bossName.enabled = false;   
             Destroy(GameObject.FindGameObjectWithTag("HandSpinner"));

@@ -71,16 +71,16 @@ public class MDealingDamage : MonoBehaviourPunCallbacks
     private void Attack(){
         if (this.canDealDamage && this.enemyInRange.Length != 0)
         {
-			int damage = this.damage;
-			foreach(RaycastHit2D e in this.enemyInRange)
+			int newDamage = this.damage;
+			foreach(RaycastHit2D enemy in this.enemyInRange)
 			{
-				Debug.Log("damage to : " + e.transform.name);
-            	this.enemyHealth = e.transform.GetComponent<MEnemyHealth>();
+				Debug.Log("damage to : " + enemy.transform.name);
+            	this.enemyHealth = enemy.transform.GetComponent<MEnemyHealth>();
             	// Each hit needs MEnemyHealth or this throws and stops the loop.
-            	this.enemyHealth.TakeDamage(damage + (damageBuff - damageDebuf));
+            	this.enemyHealth.TakeDamage(newDamage + (damageBuff - damageDebuf));
 				// Damage falls by one per target, never below zero: default 1 deals 1, then 0 plus
 				// buffs.
-				if (damage > 0){damage -= 1;}
+				if (newDamage > 0){newDamage -= 1;}
 			}
         }
     }

@@ -18,11 +18,11 @@ public class MLadder : MonoBehaviour
     {
         // Collects every ladder's collider, so climbing any one ladder turns all of them into
         // triggers.
-        GameObject [] g = GameObject.FindGameObjectsWithTag("Ladder");
+        GameObject[] ladders = GameObject.FindGameObjectsWithTag("Ladder");
         interact = GameObject.FindGameObjectWithTag("InteractUI").GetComponent<Text>();
         collider = new List<BoxCollider2D>();
-        foreach (GameObject i in g)
-            collider.Add(i.GetComponent<BoxCollider2D>());
+        foreach (GameObject ladder in ladders)
+            collider.Add(ladder.GetComponent<BoxCollider2D>());
     }
     
     void Update()
@@ -32,8 +32,8 @@ public class MLadder : MonoBehaviour
         if (isInRange && Input.GetKeyDown(KeyCode.E))
         {
             playerMovement.isClimbing = true;
-            foreach (BoxCollider2D i in collider)
-                i.isTrigger = true;
+            foreach (BoxCollider2D box in collider)
+                box.isTrigger = true;
             interact.enabled = false;
         }
     }
@@ -54,8 +54,8 @@ public class MLadder : MonoBehaviour
             isInRange = false;
             // Leaving makes every ladder solid again and ends climbing.
             playerMovement.isClimbing = false;
-            foreach (BoxCollider2D i in collider)
-                i.isTrigger = false;
+            foreach (BoxCollider2D box in collider)
+                box.isTrigger = false;
             interact.enabled = false;
         }
     }

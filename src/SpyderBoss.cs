@@ -16,7 +16,7 @@ public class SpyderBoss : MonoBehaviour
     /// tagged objects first.
     /// </summary>
     private static Slider slider;
-    private static GameObject Health;
+    private static GameObject health;
     private static Text bossName;
     private static GameObject zoneAttack;
     public float attackRate;
@@ -125,7 +125,7 @@ public class SpyderBoss : MonoBehaviour
         if(GameObject.FindGameObjectsWithTag("Spiders").Length != 0)
         {
 
-            foreach (Image image in Health.GetComponentsInChildren<Image>())
+            foreach (Image image in health.GetComponentsInChildren<Image>())
             {
                 image.enabled = false;
             }
@@ -135,7 +135,7 @@ public class SpyderBoss : MonoBehaviour
             GetComponent<SpriteRenderer>().enabled = false;
             return;
         }
-        foreach (Image image in Health.GetComponentsInChildren<Image>())
+        foreach (Image image in health.GetComponentsInChildren<Image>())
         {
             image.enabled = true;
         }
@@ -160,7 +160,7 @@ public class SpyderBoss : MonoBehaviour
         // WallBoss reads to hide the arena wall.
         if (hp <= 0 || PlayerDamage.instance.isDead)
         {
-            foreach (Image image in Health.GetComponentsInChildren<Image>())
+            foreach (Image image in health.GetComponentsInChildren<Image>())
             {
                 image.enabled = false;
             }
@@ -305,7 +305,7 @@ public class SpyderBoss : MonoBehaviour
         zoneAttack.GetComponent<CapsuleCollider2D>().enabled = false;
         target = GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
         slider = GameObject.FindGameObjectWithTag("BossHealth").GetComponent<Slider>();
-        Health = GameObject.FindGameObjectWithTag("BossHealth");
+        health = GameObject.FindGameObjectWithTag("BossHealth");
         bossName = GameObject.FindGameObjectWithTag("BossName").GetComponent<Text>();
         // The slider maximum is the hp at Awake, so the bar starts full.
         slider.maxValue = hp;
