@@ -57,9 +57,6 @@ public class BossAttack2 : MonoBehaviour
                 launched = false;
                 return;
             }
-            Vector3 posTemp = pos;
-            posTemp.x *= 2; 
-            posTemp.y *= 2; 
             Vector3 posMove = pos - laser.position;
             posMove *= 10;
             

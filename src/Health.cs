@@ -1,4 +1,3 @@
-using System.Security.Permissions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,7 +24,7 @@ public class Health : MonoBehaviour {
 	    h6 = GameObject.FindGameObjectWithTag("H6").GetComponent<Image>();
     }
 
-    public void SetBaseHealth(int Health) {
+    public void SetBaseHealth(int health) {
 
 	    h1.enabled = true;
 	    h2.enabled = true;
@@ -39,15 +38,15 @@ public class Health : MonoBehaviour {
     /// <summary>
     /// Only values 0 to 6 are handled; any value above 6 leaves the hearts as they were.
     /// </summary>
-    public void SetHealth(int Health) {
+    public void SetHealth(int health) {
 
 	    // Hearts are hidden in a fixed order as health falls: h3, then h6, h2, h5, h1, with h4 the
 	    // last heart left showing.
-	    if (Health == 6) {
+	    if (health == 6) {
 		    SetBaseHealth(6);
 	    }
 
-	    if (Health == 5) {
+	    if (health == 5) {
 		    h3.enabled = false;
 		    
 		    h1.enabled = true;
@@ -58,7 +57,7 @@ public class Health : MonoBehaviour {
 
 	    }
 
-	    if (Health == 4) {
+	    if (health == 4) {
 		    
 		    h1.enabled = true;
 		    h2.enabled = true;
@@ -68,7 +67,7 @@ public class Health : MonoBehaviour {
 		    h6.enabled = false;
 
 	    }
-	    if (Health == 3) {
+	    if (health == 3) {
 
 		    h1.enabled = true;
 		    h3.enabled = false;
@@ -79,7 +78,7 @@ public class Health : MonoBehaviour {
 		    h2.enabled = false;
 
 	    }
-	    if (Health == 2) {
+	    if (health == 2) {
 		    
 		    h1.enabled = true;
 		    h3.enabled = false;
@@ -90,7 +89,7 @@ public class Health : MonoBehaviour {
 		    h5.enabled = false;
 
 	    }
-	    if (Health == 1) {
+	    if (health == 1) {
 
 		    h1.enabled = false;
 		    h2.enabled = false;
@@ -101,7 +100,7 @@ public class Health : MonoBehaviour {
 	    }
 	    
 	    // Any negative value counts as zero and hides all six hearts.
-	    if (Health <= 0) {
+	    if (health <= 0) {
 
 		    h1.enabled = false;
 		    h2.enabled = false;

@@ -88,7 +88,7 @@ public class MobLaser : MonoBehaviour
         }else {
             //To Refresh the target position when the laser is not launched
             pos = GameObject.FindGameObjectWithTag("Player").transform.position;
-            laser.position = transform.parent.gameObject.transform.position;
+            laser.position = transform.parent.position;
                  
             spriteLaser.enabled = false;
             colLaser.enabled = false;

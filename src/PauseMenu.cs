@@ -9,7 +9,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Pause state is derived from timeScale, so anything else that sets timeScale to 0 also
         // makes Escape resume.
-        gameIsPaused = Time.timeScale == 0 ? true : false;
+        gameIsPaused = Time.timeScale == 0;
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (gameIsPaused)

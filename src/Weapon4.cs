@@ -22,8 +22,7 @@ public class Weapon4 : MonoBehaviour {
 
 		arrow = GameObject.FindGameObjectWithTag("Arrow");
 
-		// The object cast tests for a real null reference, not a destroyed Unity object.
-		if ((object)arrow == null) {
+		if (arrow == null) {
 			Debug.Log("arrow de merde");
 		}
 
