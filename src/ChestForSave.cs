@@ -14,7 +14,7 @@ public class ChestForSave : MonoBehaviour
     {
         chests = GameObject.FindGameObjectsWithTag("Chest");
         open = new bool[10];
-        for(int i = 0; i < 10; i++)
+        for(int i = 0; i < open.Length; i++)
         {
             open[i] = false;
         }

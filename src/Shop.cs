@@ -41,7 +41,6 @@ public class Shop : MonoBehaviour
         name.enabled = false;
   		price.enabled = false;
         quit.enabled = false;
-		int i = 0;
 
         foreach (GameObject obj in ok)
         {
@@ -54,7 +53,6 @@ public class Shop : MonoBehaviour
             {
                 img.enabled = false;
             }
-            i++;
         } // shopInterface
 
         // Slots are filled by exact object name; a missing or renamed object leaves its slot null
@@ -178,7 +176,7 @@ public class Shop : MonoBehaviour
 	        {
 	            curseurs[currentItem].enabled = false;
 	            // Wraps the cursor within the page: from 4 it goes back to 0.
-	            currentItem = (currentItem + 1) % 5;
+	            currentItem = (currentItem + 1) % curseurs.Length;
 	            curseurs[currentItem].enabled = true;
 	        }
 			if (Input.GetKeyDown(KeyCode.N))
@@ -221,14 +219,13 @@ public class Shop : MonoBehaviour
 			{
 				if (isFirstShoping)
 				{
-					Weapons Weapon;
-					Weapon = Inventory.Inventory.weapons[currentItem];
+					Weapons weapon = Inventory.Inventory.weapons[currentItem];
 					// A purchase needs a weapon not yet possessed and coinsCount at least equal to
 					// the price; otherwise nothing changes.
-					if (!Weapon.possessed && Inventory.Inventory.instance.coinsCount >= Weapon.price)
+					if (!weapon.possessed && Inventory.Inventory.instance.coinsCount >= weapon.price)
 					{
-						Inventory.Inventory.instance.coinsCount -= Weapon.price;
-						Weapon.possessed = true;
+						Inventory.Inventory.instance.coinsCount -= weapon.price;
+						weapon.possessed = true;
 						// Ownership is also copied into the b1 to b5 flags because the Inventory
 						// instance is what SaveData writes to disk.
 						switch (currentItem)
@@ -253,14 +250,13 @@ public class Shop : MonoBehaviour
 				}
 				if (isSecondShoping)
 				{
-					Item Item;
-					Item = Inventory.Inventory.items[currentItem];
-					if (Inventory.Inventory.instance.coinsCount >= Item.price)
+					Item item = Inventory.Inventory.items[currentItem];
+					if (Inventory.Inventory.instance.coinsCount >= item.price)
 					{
-						Inventory.Inventory.instance.coinsCount -= Item.price;
+						Inventory.Inventory.instance.coinsCount -= item.price;
 						// Item counts are likewise mirrored into count1 to count5 on the saved
 						// instance.
-						Item.count++;
+						item.count++;
 						switch (currentItem)
 						{
 							case 0:
