@@ -171,8 +171,8 @@ public class PlayerMovement : MonoBehaviour
 
         if (!isClimbing)
         {
-            Vector3 targetVelocite = new Vector2(horizontalMovement, rb.velocity.y);
-            rb.velocity = Vector3.SmoothDamp(rb.velocity, targetVelocite, ref velocity, .05f);
+            Vector3 targetVelocity = new Vector2(horizontalMovement, rb.velocity.y);
+            rb.velocity = Vector3.SmoothDamp(rb.velocity, targetVelocity, ref velocity, .05f);
         }
         else
         {

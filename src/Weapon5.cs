@@ -5,15 +5,15 @@ using System.Collections;
 
 public class Weapon5 : MonoBehaviour
 {
-    /// <summary>
-    /// PlayerMovement skips its velocity-based Flip while this static flag is set.
-    /// </summary>
     public bool possessed = false;
     public bool equip = false;
     public bool isAttacking = false;
     public bool isAnimating = false;
     public float animationSpeed;
     private int flip;
+    /// <summary>
+    /// PlayerMovement skips its velocity-based Flip while this static flag is set.
+    /// </summary>
     public static bool isFlipping = false;
     /// <summary>
     /// Static, so every Weapon5 instance shares the one object tagged "W5".
