@@ -44,7 +44,7 @@ public class PlayerDamage : MonoBehaviour
         if(Input.GetKeyDown(KeyCode.Tab))
         {
             // Cycles the selected weapon 0 to 4, e.g. 4 becomes 0.
-            actualWeapon = ++actualWeapon % 5;
+            actualWeapon = (actualWeapon + 1) % 5;
         }
         
         // One regen coroutine at a time; each adds nbManaRegen after manaRegen seconds, with no
